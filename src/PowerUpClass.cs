@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class PowerUpClass
+{
+    /// <summary>
+    /// One component of a power-up, a type paired with a value.
+    /// </summary>
+    public struct structComponent
+    {
+        public eCompType type;
+        public float     value;
+
+        public structComponent(eCompType p1, float p2)
+        {
+            type = p1;
+            value = p2;
+        }
+    }
+
+    public List<structComponent>    components;
+    /// <summary>
+    /// Together with duration this sets when the power-up's effect runs out.
+    /// </summary>
+    public float                    startTime;
+    public float                    duration;
+    public ePowerUp                 type;
+    public Material                 mat;
+    public GameObject[]             model;
+    public bool active;
+    public bool ending;
+}
