@@ -952,13 +952,13 @@ public class item_control : MonoBehaviour {
 
         if (newItem.property.Count > 0) {
             for (int part0 = 0; part0 < newItem.property.Count; part0++) {
-                if (newItem.property[part0].execMode == eExecMode.onItem) {
+                if (newItem.property[part0].execMode == ePropExecMode.onItem) {
                     if (newItem.property[part0].modType == ePropModType.assign) {
                         for (int part1 = 0; part1 < newItem.property[part0].itemComponent.Count; part1++) {
                             SetComp(newItem.component, newItem.property[part0].itemComponent[part1], newItem.property[part0].value);
                         }
                     }
-                    else if (newItem.property[part0].modType == ePropModType.addition) {
+                    else if (newItem.property[part0].modType == ePropModType.add) {
                         AddProp(newItem.component, newItem.property[part0]);
                     }
                 }

@@ -1730,6 +1730,8 @@ public class startManager : MonoBehaviour {
 			}
 
 		}
+
+		MessagePrompter();
     }
 
 	public void MessagePrompter()

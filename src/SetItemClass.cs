@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// A set of items (Resources/Data/SetData); names are filled from their keys.
+[Serializable]
+public class SetItemClass : ScriptableObject {
+    [Serializable]
+    public struct strItems {
+        public string key_itemName;
+        public string itemName;
+    }
+
+    public string key_setName;
+    public string setName;
+    public List<strItems> items = new List<strItems>();
+}
