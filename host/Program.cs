@@ -33,7 +33,7 @@ static class Program
                     PlayerLoop.Frame();
                     break;
                 case "type":
-                    Input.TypeText(word.Length > 1 ? word[1] : "");
+                    Input.TypeText(word.Length > 1 ? word[1].Replace("\\b", "\b") : "");
                     PlayerLoop.Frame();
                     break;
                 case "wait":

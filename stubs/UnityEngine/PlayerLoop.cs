@@ -78,6 +78,7 @@ namespace UnityEngine
             QualitySettings.Reset();
             Application.ResetEvents();
             Advertisement.isInitialized = false;
+            Social.localUser = Social.signedOut;
             Resources.ClearCache();
             SceneManager.Reset();
         }

@@ -64,6 +64,9 @@ namespace UnityEngine
             public string userName => "";
         }
 
-        public static ILocalUser localUser { get; } = new SignedOutUser();
+        internal static readonly ILocalUser signedOut = new SignedOutUser();
+
+        // only a test sets another user
+        public static ILocalUser localUser { get; set; } = signedOut;
     }
 }
