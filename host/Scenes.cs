@@ -187,7 +187,7 @@ public static class Scenes
         shop.distanceProductButton = 2.5f;
         shop.sizeProductButton = new Vector2(2f, 2f);
         shop.heightProductButton = 3.2f;
-        shop.posPointerOffset = new Vector2(1.2f, -0.5f);
+        shop.posPointerOffset = new Vector2(1.1f, -0.5f);
         shop.heightProductPrice = 5.3f;
         shop.heightProductInfo = 6f;
         shop.heightSpBonus = 3.9f;

@@ -1339,7 +1339,7 @@ public class GUI_shop : MonoBehaviour
                 GUI.color = Color.white;
                 GUI.DrawTexture(rectCap[0], texCapActive, ScaleMode.StretchToFill);
                 GUI.DrawTexture(rectCap[1], texCap, ScaleMode.StretchToFill);
-                if (shopInfo.levelCap < baseplayerStats.maxCap + baseplayerStats.startCap)
+                if (shopInfo.levelCap + 1 < baseplayerStats.maxCap + baseplayerStats.startCap)
                 {
                     GUI.DrawTexture(rectCap[2], texCap, ScaleMode.StretchToFill);
                 }
@@ -1347,7 +1347,7 @@ public class GUI_shop : MonoBehaviour
                 GUI.color = Color.black;
                 GUI.Label(rectCapLevel[0], String.Format("{0:0}", shopInfo.levelCap), "bold_center");
                 GUI.Label(rectCapLevel[1], String.Format("{0:0}", shopInfo.levelCap + 1), "bold_center");
-                if (shopInfo.levelCap < baseplayerStats.maxCap + baseplayerStats.startCap)
+                if (shopInfo.levelCap + 1 < baseplayerStats.maxCap + baseplayerStats.startCap)
                 {
                     GUI.Label(rectCapLevel[2], String.Format("{0:0}", shopInfo.levelCap + 2), "bold_center");
                 }
