@@ -79,7 +79,9 @@ public static class Scenes
         GUISkin skin = CreateSkin();
         AudioMixer mixer = new AudioMixer();
 
-        new GameObject("Main Camera").AddComponent<CameraPilot>();
+        GameObject camera = new GameObject("Main Camera");
+        camera.AddComponent<Camera>();
+        camera.AddComponent<CameraPilot>();
 
         startManager menu = new GameObject("startManager").AddComponent<startManager>();
         menu.guiSkinIblis = skin;
