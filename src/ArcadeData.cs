@@ -17,6 +17,7 @@ public class ArcadeData
     public int stageIndex;
     public bool[] stageCleared;
     public float score;
+    public float[] findMagicBonusOnDifficulty = { 0, 0, 0 };
 
     public float damTotalMelee;
     public float damTotalRanged;

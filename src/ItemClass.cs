@@ -21,6 +21,7 @@ public class ItemClass {
     public bool identified;
     public bool examined;
     public bool fromMerchant;
+    public bool resold;
 
     public List<PropertyClassNew> property = new List<PropertyClassNew>();
     public List<ItemComponent> component = new List<ItemComponent>();

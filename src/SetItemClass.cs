@@ -9,9 +9,12 @@ public class SetItemClass : ScriptableObject {
     public struct strItems {
         public string key_itemName;
         public string itemName;
+        public int itemID;
     }
 
     public string key_setName;
     public string setName;
     public List<strItems> items = new List<strItems>();
+    // bonusProp[n]: the bonus with n pieces worn
+    public List<PropertyValue> bonusProp = new List<PropertyValue>();
 }

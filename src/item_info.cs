@@ -606,13 +606,13 @@ public class item_info : MonoBehaviour {
 							for (int j = 0; j < infoItem[i].property.Count; j++) {
 								string colString;
 								// text colors for gear damage affixes
-								if (infoItem[i].property[j].execMode == eExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_damFire) {
+								if (infoItem[i].property[j].execMode == ePropExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_damFire) {
 									colString = string.Format(AddStringColor("{0}", colorDamageType[1]), infoItem[i].property[j].description);
 								}
-								else if (infoItem[i].property[j].execMode == eExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_DamPoison) {
+								else if (infoItem[i].property[j].execMode == ePropExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_DamPoison) {
 									colString = string.Format(AddStringColor("{0}", colorDamageType[2]), infoItem[i].property[j].description);
 								}
-								else if (infoItem[i].property[j].execMode == eExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_damIce) {
+								else if (infoItem[i].property[j].execMode == ePropExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_damIce) {
 									colString = string.Format(AddStringColor("{0}", colorDamageType[5]), infoItem[i].property[j].description);
 								}
 								// default affix color

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DoTClass
+{
+    public float damage;
+    public float duration;
+    public float startTime;
+    public eDamageType type;
+}
