@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 
 // What the Unity scenes hold: the scripts' objects and prefabs with their inspector values.
 // Missing art is a blank placeholder named after its field.
-public static class Scenes
+public static partial class Scenes
 {
     public static readonly string[] styleNames = { "header_left", "header_center", "header_right", "normal_left", "normal_center", "normal_right", "bold_left", "bold_center", "bold_right" };
 
@@ -49,13 +49,14 @@ public static class Scenes
     }
 
     // blank art for every texture and audio field that has none
-    static void FillArt(Component component)
+    internal static void FillArt(Component component)
     {
         foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             if (field.GetValue(component) != null) continue;
             if (field.FieldType == typeof(Texture2D)) field.SetValue(component, Texture(field.Name));
             if (field.FieldType == typeof(AudioClip)) field.SetValue(component, new AudioClip { name = field.Name });
+            if (field.FieldType == typeof(AudioClip[])) field.SetValue(component, new[] { new AudioClip { name = field.Name } });
         }
     }
 
