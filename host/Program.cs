@@ -28,6 +28,13 @@ static class Program
                     Input.PressMouse(Point(number));
                     PlayerLoop.Frame();
                     break;
+                case "drag":
+                    Input.MoveMouse(Point(number));
+                    PlayerLoop.Frame();
+                    break;
+                case "world":
+                    foreach (string seen in Scenes.World()) Console.WriteLine(seen);
+                    break;
                 case "release":
                     Input.ReleaseMouse();
                     PlayerLoop.Frame();

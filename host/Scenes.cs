@@ -22,7 +22,7 @@ public static partial class Scenes
         Screen.width = 1920;
         Screen.height = 1080;
         SceneManager.RegisterScene("start", BuildStart);
-        SceneManager.RegisterScene("game", () => { });
+        SceneManager.RegisterScene("game", BuildGame);
     }
 
     public static void Load(string scene)
@@ -60,7 +60,7 @@ public static partial class Scenes
         }
     }
 
-    static GUISkin CreateSkin()
+    internal static GUISkin CreateSkin()
     {
         GUISkin skin = ScriptableObject.CreateInstance<GUISkin>();
         skin.customStyles = new GUIStyle[styleNames.Length];

@@ -12,6 +12,7 @@ public class GUI_Inventory : MonoBehaviour {
     public ItemClass[] body = new ItemClass[12];
     public List<ItemClass[]> bag = new List<ItemClass[]>();
     public int bagNumberMax;
+    public int gold;
     public List<structEquipedSets> equipedSets = new List<structEquipedSets>();
 
     public void AddSetItem(ItemClass item)

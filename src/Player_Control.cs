@@ -463,6 +463,7 @@ public class Player_Control : MonoBehaviour {
                 }
                 break;
             case ePlayerState.walk:
+            case ePlayerState.gotoPortal:
                 if (move() == false) {
                     animator.SetFloat("idleWalkFactor", 0);
                     AI.state = ePlayerState.observe;

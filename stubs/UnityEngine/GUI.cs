@@ -25,6 +25,8 @@ namespace UnityEngine
             down = true;
         }
 
+        public static void MoveMouse(Vector2 guiPoint) => mousePosition = new Vector3(guiPoint.x, Screen.height - guiPoint.y, 0f);
+
         public static void ReleaseMouse()
         {
             held = false;
@@ -37,6 +39,7 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
+            if (up) GUIUtility.hotControl = 0;
             down = up = false;
             typed = "";
         }
@@ -91,6 +94,12 @@ namespace UnityEngine
         }
     }
 
+    // hotControl is not 0 while the mouse button that went down on a GUI control is held.
+    public static class GUIUtility
+    {
+        public static int hotControl;
+    }
+
     public static class GUI
     {
         static GUISkin defaultSkin = new GUISkin { name = "default" };
@@ -133,6 +142,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            GUIUtility.hotControl = 0;
             defaultSkin = new GUISkin { name = "default" };
             BeginBehaviour();
             record = new List<string>();
@@ -191,6 +201,7 @@ namespace UnityEngine
         static bool Press(string kind, Rect position, string what, GUIStyle style)
         {
             bool clicked = enabled && Input.GetMouseButtonUp(0) && ToScreen(position).Contains(Input.guiMouse);
+            if (enabled && Input.GetMouseButtonDown(0) && ToScreen(position).Contains(Input.guiMouse)) GUIUtility.hotControl = 1;
             Record(kind, position, what, style, enabled ? "" : " (disabled)");
             return clicked;
         }

@@ -103,6 +103,7 @@ namespace UnityEngine
             if (type == typeof(Transform)) return ownTransform;
             var c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
+            if (c is MonoBehaviour) World.FillSerialized(c);
             components.Add(c);
             if (c is MonoBehaviour mb)
             {

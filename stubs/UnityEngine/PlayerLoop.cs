@@ -286,6 +286,21 @@ namespace UnityEngine
             Sweep();
         }
 
+        // As Unity's serializer does: a script's serialized lists, arrays and [Serializable] classes
+        // are never null.
+        internal static void FillSerialized(object target)
+        {
+            foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) is not null) continue;
+                Type t = f.FieldType;
+                if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
+                else if (t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) is not null)
+                    f.SetValue(target, Activator.CreateInstance(t));
+            }
+        }
+
         // ---- instantiate ----
 
         internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine API (not the engine): Resources loading; ScriptableObject data from JSON files under Application.dataPath/Resources, blank placeholders for art.
+// Stand-in for the Unity engine API (not the engine): Resources loading, TextAsset (text files); ScriptableObject data from JSON files under Application.dataPath/Resources, blank placeholders for art.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +9,12 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
+    public class TextAsset : Object
+    {
+        public readonly string text;
+        public TextAsset(string text) { this.text = text; }
+    }
+
     public static class Resources
     {
         static readonly Dictionary<(string, Type), Object> placeholders = new Dictionary<(string, Type), Object>();
@@ -23,6 +29,11 @@ namespace UnityEngine
         {
             if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
                 return FromJson(Path.Combine(Root, path + ".json"), systemTypeInstance);
+            if (systemTypeInstance == typeof(TextAsset))
+            {
+                string file = Path.Combine(Root, path + ".txt");
+                return File.Exists(file) ? new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) } : null;
+            }
             if (placeholders.TryGetValue((path, systemTypeInstance), out Object cached) && !Object.IsNull(cached)) return cached;
             Object made = Placeholder(Path.GetFileName(path), systemTypeInstance);
             if (made is not null) placeholders[(path, systemTypeInstance)] = made;
