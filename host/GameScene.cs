@@ -133,7 +133,17 @@ public static partial class Scenes
         foreach (string name in new[] { "lifeBarFX", "xpBar_fx", "flask_fx", "flask_bg", "deathScreen", "forceShieldFX" }) Shown(name);
 
         BuildPlayer();
+        SetupCombat();
+        SetupSkills();
+        SetupInventory();
+        SetupStats();
     }
+
+    // each part of the game adds its prefabs and inspector values in a file of its own
+    static partial void SetupCombat();
+    static partial void SetupSkills();
+    static partial void SetupInventory();
+    static partial void SetupStats();
 
     static void BuildPlayer()
     {

@@ -13,6 +13,7 @@ public class GUI_Inventory : MonoBehaviour {
     public List<ItemClass[]> bag = new List<ItemClass[]>();
     public int bagNumberMax;
     public int gold;
+    public bool guiActive;
     public List<structEquipedSets> equipedSets = new List<structEquipedSets>();
 
     public void AddSetItem(ItemClass item)
