@@ -74,4 +74,39 @@ public abstract class Game : IDisposable
         Wait(0.5f);
         return InstanceFinder.Find<startManager>();
     }
+
+    // from the start of the program through the menu into the game scene with a new character
+    protected Player_Control StartGame(string name = "Hero")
+    {
+        OpenMenu();
+        Click(1500, 890);
+        Input.TypeText("\b\b\b\b\b\b\b" + name);
+        PlayerLoop.Frame();
+        Click(1580, 1000);
+        Click(757, 742);
+        Wait(0.5f);
+        return InstanceFinder.Find<Player_Control>();
+    }
+
+    // the GUI point where a click hits the tile
+    protected static Vector2 TilePoint(Vector2Int tile)
+    {
+        Vector3 screen = InstanceFinder.Find<Game_Control>().gameCam.GetComponent<Camera>().WorldToScreenPoint(Dungeon_Control.Tile2Pos(tile));
+        return new Vector2(screen.x, Screen.height - screen.y);
+    }
+
+    protected static void ClickTile(Vector2Int tile)
+    {
+        Vector2 point = TilePoint(tile);
+        Click(point.x, point.y);
+    }
+
+    // loads the level kind as a portal does and steps into it
+    protected static void EnterLevel(eLevelType type)
+    {
+        Game_Control game = InstanceFinder.Find<Game_Control>();
+        game.LevelLoadingEvent.spawnTypeToLoad = eSpawnType.playerHellgate;
+        game.InitLoadDungeon(type);
+        PlayerLoop.Frame();
+    }
 }
