@@ -97,6 +97,11 @@ public class GameSceneTests : Game
         ClickTile(new Vector2Int(12, 37));
         Wait(3f);
         Assert.Equal(Color.white, minimap.texFoW.GetPixel(4, 9));
+
+        EnterLevel(eLevelType.hub);
+        EnterLevel(eLevelType.hell);
+        Assert.Equal(Color.black, minimap.texFoW.GetPixel(4, 9));
+        Assert.Equal(Color.white, minimap.texFoW.GetPixel(fog.x, fog.y));
     }
 
     [Fact]
