@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // A treasure class (Resources/Data/TreasureClass/...). Without drops it is one item drop: an item
-// of autoTcType (weaponType, twoHand for weapons) around level Qlvl, or gold. With drops it makes
-// `picks` weighted picks among noDrop and the treasure classes at drops[i].tcPath.
+// of autoTcType (weaponType, twoHand for weapons) around level Qlvl, or gold (Qlvl is then the
+// percentage of the level's gold). With drops it makes `picks` weighted picks among noDrop and the
+// treasure classes at drops[i].tcPath. A picked treasure class takes the picking one's Qlvl when it
+// has none, the higher of each quality chance, and fromStore.
 [Serializable]
 public class TreasureClass : ScriptableObject {
     [Serializable]
@@ -43,11 +45,24 @@ public class TreasureClass : ScriptableObject {
             int roll = UnityEngine.Random.Range(0, total) - tc.noDrop;
             for (int i = 0; i < tc.drops.Count && roll >= 0; i++) {
                 if (roll < tc.drops[i].chance) {
-                    result.AddRange(Get(Resources.Load<TreasureClass>(tc.drops[i].tcPath)));
+                    TreasureClass sub = Resources.Load<TreasureClass>(tc.drops[i].tcPath);
+                    if (sub != null) { result.AddRange(Get(Picked(sub, tc))); }
                 }
                 roll -= tc.drops[i].chance;
             }
         }
         return result;
+    }
+
+    // a copy of sub with what it takes from the treasure class that picked it
+    static TreasureClass Picked(TreasureClass sub, TreasureClass by) {
+        TreasureClass picked = Instantiate(sub);
+        if (picked.Qlvl == 0) { picked.Qlvl = by.Qlvl; }
+        picked.chanceUnique = Mathf.Max(picked.chanceUnique, by.chanceUnique);
+        picked.chanceSet = Mathf.Max(picked.chanceSet, by.chanceSet);
+        picked.chanceRare = Mathf.Max(picked.chanceRare, by.chanceRare);
+        picked.chanceMagic = Mathf.Max(picked.chanceMagic, by.chanceMagic);
+        picked.fromStore = picked.fromStore || by.fromStore;
+        return picked;
     }
 }

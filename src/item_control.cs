@@ -171,15 +171,13 @@ public class item_control : MonoBehaviour {
             ItemClass newItem = new ItemClass();
             
             bool isFull = false;
-            // An item within 5% of full durability stays full after the update, because the new
-            // maxDurability can change when it is identified.
+            // An item within 5% of full durability stays full after the update.
             if (oldItem.durability > (oldItem.maxDurability * 0.95f) ) {isFull = true;}
             
             newItem.quality = oldItem.quality;
             newItem.property = GetFixedProperties(item);
             newItem.component = GetComponents(item);
             newItem = SetupNewItem(newItem, item);
-            newItem.maxDurability = oldItem.maxDurability;
             // Max durability and sockets are kept from the old item. Its random properties are not
             // carried over; the fixed properties are rebuilt from the current definition.
             newItem.socketCount = oldItem.socketCount;
@@ -188,6 +186,7 @@ public class item_control : MonoBehaviour {
             newItem = AdjustItemStats(newItem, item);
             newItem = CalculateItemCost(newItem);
             if (!newItem.identified) { newItem = IdentifyItem(newItem); }
+            newItem.maxDurability = oldItem.maxDurability;
 
             if (isFull) {newItem.durability = newItem.maxDurability;}
             else { newItem.durability = oldItem.durability; }
@@ -225,7 +224,7 @@ public class item_control : MonoBehaviour {
                             itemBaseIndex = part0;
                         }
                     }
-                    else {
+                    else if (baseItem[part0].qLvl <= lvl) {
                         itemBaseIndex = part0;
                     }
                 }
@@ -237,7 +236,7 @@ public class item_control : MonoBehaviour {
                             itemBaseIndex = part0;
                         }
                     }
-                    else {
+                    else if (baseItem[part0].qLvl <= lvl) {
                         itemBaseIndex = part0;
                     }
                 }
@@ -1018,12 +1017,12 @@ public class item_control : MonoBehaviour {
                 newItem.sfxBlock = sfxBlockBlunt;
                 newItem.sfxImpact = sfxImpactBlunt;
             }
-            else if (newItem.wType == eWeaponType.sword || newItem.wType == eWeaponType.polearm || newItem.wType == eWeaponType.all) {
+            else if (newItem.wType == eWeaponType.sword || newItem.wType == eWeaponType.polearm || newItem.wType == eWeaponType.axe || newItem.wType == eWeaponType.all) {
                 newItem.sfxBlock = sfxBlockBlade;
                 newItem.sfxImpact = sfxImpactBlade;
             }
             else if (newItem.wType == eWeaponType.dagger || newItem.wType == eWeaponType.spear) {
-                newItem.sfxBlock = sfxBlockArrow;
+                newItem.sfxBlock = sfxBlockStab;
                 newItem.sfxImpact = sfxImpactStab;
             }
             else if (newItem.wType == eWeaponType.bow || newItem.wType == eWeaponType.xbow) {

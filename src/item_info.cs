@@ -538,10 +538,10 @@ public class item_info : MonoBehaviour {
 						// Cast Speed
                         details[i].Add(string.Format(AddStringColor(keyword.castSpeed, colorItemQuality[1]), infoItem[i].castSpeed));
                         if(compare && (infoItem[i].type == infoItem[otherIndex].type)) {
-                            if (infoItem[i].castSpeed > infoItem[otherIndex].castSpeed) {
+                            if (infoItem[i].castSpeed < infoItem[otherIndex].castSpeed) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
                             }
-                            else if (infoItem[i].castSpeed < infoItem[otherIndex].castSpeed) {
+                            else if (infoItem[i].castSpeed > infoItem[otherIndex].castSpeed) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
@@ -613,7 +613,7 @@ public class item_info : MonoBehaviour {
 									colString = string.Format(AddStringColor("{0}", colorDamageType[2]), infoItem[i].property[j].description);
 								}
 								else if (infoItem[i].property[j].execMode == ePropExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_damIce) {
-									colString = string.Format(AddStringColor("{0}", colorDamageType[5]), infoItem[i].property[j].description);
+									colString = string.Format(AddStringColor("{0}", colorDamageType[(int)eDamageType.ice]), infoItem[i].property[j].description);
 								}
 								// default affix color
 								else {

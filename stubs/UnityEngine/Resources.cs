@@ -19,7 +19,14 @@ namespace UnityEngine
     {
         static readonly Dictionary<(string, Type), Object> placeholders = new Dictionary<(string, Type), Object>();
 
-        internal static void ClearCache() => placeholders.Clear();
+        // as in Unity, one asset is one object: every load of a path gives the same one
+        static readonly Dictionary<(string, Type), Object> assets = new Dictionary<(string, Type), Object>();
+
+        internal static void ClearCache()
+        {
+            placeholders.Clear();
+            assets.Clear();
+        }
 
         static string Root => Path.Combine(Application.dataPath, "Resources");
 
@@ -70,8 +77,11 @@ namespace UnityEngine
         static Object FromJson(string file, Type type)
         {
             if (!File.Exists(file)) return null;
+            file = Path.GetFullPath(file);
+            if (assets.TryGetValue((file, type), out Object loaded) && !Object.IsNull(loaded)) return loaded;
             ScriptableObject so = ScriptableObject.CreateInstance(type);
             so.name = Path.GetFileNameWithoutExtension(file);
+            assets[(file, type)] = so;
             using JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
             Fill(so, doc.RootElement, file);
             return so;
