@@ -207,6 +207,8 @@ public static partial class Scenes
             seen.Add("npc " + npc.npcFunction + " " + At(Dungeon_Control.Pos2Tile(npc.transform.position)));
         foreach (TriggerClass trigger in InstanceFinder.Find<Trigger_Manager>().triggers)
             seen.Add("trigger " + trigger.type + " " + At(trigger.tiles[0]) + (trigger.activated ? " used" : ""));
+        foreach (floorLoot.LootClass loot in InstanceFinder.Find<floorLoot>().loot)
+            seen.Add("loot " + (loot.item.type == eItemType.gold ? loot.item.priceSell + " " : "") + loot.item.nameID + " " + loot.item.quality + " " + At(loot.tile));
         return seen;
     }
 }

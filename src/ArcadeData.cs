@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 // Save state of one character slot, saved by FileIO as <player_name>.hgp.
 [Serializable]
@@ -21,6 +22,10 @@ public class ArcadeData
 
     public float damTotalMelee;
     public float damTotalRanged;
+
+    // the inventory: gold, worn items (bag -1) and the bags' items
+    public int player_gold;
+    public List<StoryData.ItemSave> player_items = new List<StoryData.ItemSave>();
 
     // highest score first
     public static int CompareScore(ArcadeData a, ArcadeData b)

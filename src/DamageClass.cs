@@ -1,14 +1,24 @@
-using System.Collections.Generic;
-using UnityEngine;
+using System;
 
+// One share of a hit: its damage type, its amount (scale), how long it lasts when it works over
+// time (poison, bleeding, ice) and the chance to infect others.
+[Serializable]
 public class DamageClass
 {
-    public DamageClass(eDamageType type, float scale, float duration, float infectOther)
+    public eDamageType type;
+    public float scale;
+    public float duration;
+    public float infectOther;
+
+    public DamageClass()
     {
     }
 
-    public float duration;
-    public float infectOther;
-    public float scale;
-    public eDamageType type;
+    public DamageClass(eDamageType type, float scale, float duration, float infectOther)
+    {
+        this.type = type;
+        this.scale = scale;
+        this.duration = duration;
+        this.infectOther = infectOther;
+    }
 }

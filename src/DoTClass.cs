@@ -1,10 +1,11 @@
-using System.Collections.Generic;
-using UnityEngine;
+using System;
 
+// Damage over time: the whole damage, dealt in slices from startTime over duration.
+[Serializable]
 public class DoTClass
 {
+    public eDamageType type;
     public float damage;
     public float duration;
     public float startTime;
-    public eDamageType type;
 }

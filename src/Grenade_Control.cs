@@ -90,9 +90,8 @@ public class Grenade_Control : MonoBehaviour {
                 // Landing is only checked on the falling part of the arc, so a target higher than
                 // the launch point is not hit on the way up.
                 if (elevation < 0) {
-                    // Lands once the body drops below the target tile height; with no horizontal
-                    // stop, it can overshoot until then.
-                    if (grenadeList[i].endHeight > grenadeList[i].body.transform.position.y) {
+                    // Lands once the body drops below the target tile height or passes the target.
+                    if (grenadeList[i].endHeight > grenadeList[i].body.transform.position.y || Vector2.Dot(grenadeList[i].step, grenadeList[i].endPos - new Vector2(nextPos.x, nextPos.z)) <= 0) {
                         // Shadows the grenadePos field; the tile effects below use this landing
                         // tile.
                         Vector2Int grenadePos = Dungeon_Control.Pos2Tile(grenadeList[i].body.transform.position);

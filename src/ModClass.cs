@@ -1,7 +1,7 @@
-using System.Collections.Generic;
-using UnityEngine;
+using System;
 
+// A user attack's modifier; no attack sets one yet.
+[Serializable]
 public class ModClass
 {
-
 }

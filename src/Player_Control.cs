@@ -393,8 +393,8 @@ public class Player_Control : MonoBehaviour {
                         listOfOutgoingDamage.Add(new DamageClass(eDamageType.poison, damage, 0, 0));
                     }
 
-                    // Without a bleeding roll, damage still holds the poison value, and that value
-                    // is re-added below as bleeding.
+                    // Bleeding comes only from its own roll.
+                    damage = 0;
                     if (UnityEngine.Random.value < attack[(int)eAttackMode.melee].chanceBleeding / 100) {
                         damage = playerDam * init.bleedingStrength / 100;
                     }
@@ -1481,7 +1481,7 @@ public class Player_Control : MonoBehaviour {
                         // not at once.
                         newDot.duration = 0.5f;
                         DoT.Add(newDot); // Always add to DoT list
-                        if (incomingLoot.type == eDamageType.ice && incomingLoot.scale > 0 && resistIce < init.resistIceMax && forceShield.life > 0 && forceShield.absorbIce == 0) {
+                        if (incomingLoot.type == eDamageType.ice && incomingLoot.scale > 0 && resistIce < init.resistIceMax && (forceShield.life <= 0 || forceShield.absorbIce == 0)) {
                             // The slow shrinks with resistIce for both size and length. Example:
                             // resistIce 40 gives -30 walk speed for 60 % of the hit's duration.
                             AddComponentOverTime(eCompType.walkSpeed, -(50f * (100 - resistIce) / 100f), incomingLoot.duration * (100 - resistIce) / 100f);
@@ -1722,6 +1722,7 @@ public class Player_Control : MonoBehaviour {
         RemoveUserAttack(true);
         AI.hasQueuedTarget = false;
         AI.autoFight = false;
+        InitObserveState(); // an order that starts nothing leaves no attack state behind
         switch (target.type) {
             case eQueuedTargetType.position:
                 AdjustAutoTargeting(eTargetingWeight.max, eTargetingWeight.min);
@@ -1798,13 +1799,13 @@ public class Player_Control : MonoBehaviour {
     void launchMissile() { //missile should be paused for startanim (got more beautiful missileFx pictures)
         float elemDam = 0;
         eMissFX missileFX = eMissFX.physic;
-        // The largest elemental damage chooses the missile effect. Poison and ice are compared
-        // with the last stored value, which only fire updates.
+        // The largest elemental damage chooses the missile effect.
         if (attack[(int)eAttackMode.ranged].damFire > elemDam) {
             elemDam = attack[(int)eAttackMode.ranged].damFire;
             missileFX = eMissFX.fire;
         }
         if (attack[(int)eAttackMode.ranged].damPoison > elemDam) {
+            elemDam = attack[(int)eAttackMode.ranged].damPoison;
             missileFX = eMissFX.poison;
         }
         if (attack[(int)eAttackMode.ranged].damIce > elemDam) {
@@ -3123,11 +3124,14 @@ public class Player_Control : MonoBehaviour {
                 int itemModType = 1;
                 if (removedItem.type == eItemType.ranged) { itemModType = (int)eAttackMode.ranged; }
                 attEquip[itemModType].weapon = false;
+                attEquip[itemModType].twoHand = false;
+                attEquip[itemModType].weaponType = eWeaponType.all;
                 attEquip[itemModType].damMax = 0;
                 attEquip[itemModType].damMin = 0;
                 attEquip[itemModType].strDamBonus = 0;
                 attEquip[itemModType].dexDamBonus = 0;
                 attEquip[itemModType].damFire = 0;
+                attEquip[itemModType].damIce = 0;
                 attEquip[itemModType].damPoison = 0;
                 attEquip[itemModType].chanceBleeding = 0;
                 attEquip[itemModType].knockBack = 0;
@@ -3546,7 +3550,7 @@ public class Player_Control : MonoBehaviour {
         if (attEquip[(int)eAttackMode.melee].weaponType == eWeaponType.spear) {
             spearBonusPercentage += getComp(component, eCompType.spearAttDecMelee);
         }
-        defense.attackRateDecMelee = getComp(component, eCompType.tarAttDecTotal);
+        defense.attackRateDecTotal = getComp(component, eCompType.tarAttDecTotal);
         defense.attackRateDecMelee = getComp(component, eCompType.tarAttDecMelee) + spearBonusPercentage;
         defense.attackRateDecRanged = getComp(component, eCompType.tarAttDecRanged);
         defense.targetDefenseDecTotal = getComp(component, eCompType.tarDefDecTotal);

@@ -211,7 +211,7 @@ public class missileControl : MonoBehaviour
                             ParticleSystem particles = missilesPlayer[i].body.transform.GetComponentInChildren<ParticleSystem>();
                             if (particles != null &&
                                 particles.transform.tag == "pierceFX" &&
-                                missilesPlayer[i].userAttack.pierceChance == 0)
+                                (missilesPlayer[i].userAttack == null || missilesPlayer[i].userAttack.pierceChance == 0))
                             {
                                 particles.Stop();
                                 particles.Play();
@@ -342,7 +342,7 @@ public class missileControl : MonoBehaviour
         // A positive pierce chance on the attack overrides the argument passed in.
         if(newUserAttack != null && newUserAttack.pierceChance > 0)
         {
-            miss.pierceChance = newUserAttack.pierceChance;
+            miss.pierceChance = newUserAttack.pierceChance / 100;
         }
        
         miss.oldPos = Dungeon_Control.Pos2Tile(miss.body.transform.position);

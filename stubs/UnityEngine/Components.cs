@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine API (not the engine): animation, particles, renderers, camera, colliders and physics queries; they keep values and simulate nothing.
+// Stand-in for the Unity engine API (not the engine): animation, particles, renderers, camera, colliders and a top-down line cast; they keep values and simulate nothing else.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -106,6 +106,7 @@ namespace UnityEngine
     public class CapsuleCollider : Collider
     {
         public Vector3 center;
+        public float radius = 0.5f;
     }
 
     public struct RaycastHit
@@ -116,10 +117,29 @@ namespace UnityEngine
 
     public static class Physics
     {
+        // The nearest active capsule collider on a layer of the mask that the line passes, seen from
+        // above (upright capsules, heights ignored).
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
         {
             hitInfo = default;
-            return false;
+            float best = float.MaxValue;
+            Vector2 a = new Vector2(start.x, start.z), d = new Vector2(end.x - start.x, end.z - start.z);
+            foreach (GameObject go in World.objects)
+            {
+                if (go.destroyed || !go.inScene || !go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0) continue;
+                CapsuleCollider capsule = go.GetComponent<CapsuleCollider>();
+                if (capsule is null) continue;
+                Vector3 c3 = go.transform.position + capsule.center;
+                Vector2 f = a - new Vector2(c3.x, c3.z);
+                float qa = Vector2.Dot(d, d), qb = 2f * Vector2.Dot(f, d), qc = Vector2.Dot(f, f) - capsule.radius * capsule.radius;
+                float disc = qb * qb - 4f * qa * qc;
+                if (qa == 0f || disc < 0f) continue;
+                float t = Mathf.Max(0f, (-qb - Mathf.Sqrt(disc)) / (2f * qa));
+                if (t > 1f || (-qb + Mathf.Sqrt(disc)) / (2f * qa) < 0f || t >= best) continue;
+                best = t;
+                hitInfo = new RaycastHit { point = start + (end - start) * t, transform = go.transform };
+            }
+            return best <= 1f;
         }
     }
 }

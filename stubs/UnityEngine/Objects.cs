@@ -62,6 +62,7 @@ namespace UnityEngine
         internal bool selfActive = true;
 
         public string tag = "Untagged";
+        public int layer;
         public bool isAsset;
 
         public GameObject() : this("New Game Object") { }

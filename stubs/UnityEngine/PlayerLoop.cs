@@ -333,7 +333,7 @@ namespace UnityEngine
 
         static GameObject CloneObject(GameObject src, Transform parent, Dictionary<object, object> map, List<Component> pairs)
         {
-            var go = new GameObject(src.name) { tag = src.tag };
+            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
             go.selfActive = src.activeSelf;
             map[src] = go;
             map[src.transform] = go.transform;
