@@ -53,7 +53,9 @@ public static partial class Scenes
     {
         foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (field.GetValue(component) != null) continue;
+            object value = field.GetValue(component);
+            if (value is AudioClip[] clips && clips.Length == 0) value = null;
+            if (value != null) continue;
             if (field.FieldType == typeof(Texture2D)) field.SetValue(component, Texture(field.Name));
             if (field.FieldType == typeof(AudioClip)) field.SetValue(component, new AudioClip { name = field.Name });
             if (field.FieldType == typeof(AudioClip[])) field.SetValue(component, new[] { new AudioClip { name = field.Name } });

@@ -26,6 +26,8 @@ public class ArcadeData
     // the inventory: gold, worn items (bag -1) and the bags' items
     public int player_gold;
     public List<StoryData.ItemSave> player_items = new List<StoryData.ItemSave>();
+    // "name=level" of each learned skill
+    public List<string> player_skills = new List<string>();
 
     // highest score first
     public static int CompareScore(ArcadeData a, ArcadeData b)

@@ -133,6 +133,8 @@ public class GameSceneTests : Game
         player.CheckLvlUp();
         player.statPoints.str += 3;
         player.statPoints.avaliable -= 3;
+        GUI_Skilltree tree = InstanceFinder.Find<GUI_Skilltree>();
+        Call(tree, "SpendPoint", tree.skills.Find(skill => skill.name == "bash"));
         Click(1920 - 67, 67);
         Wait(0.5f);
 
@@ -150,6 +152,11 @@ public class GameSceneTests : Game
         Assert.Equal(3, player.statPoints.str);
         Assert.Equal(player.init.statPointPerLevel - 3, player.statPoints.avaliable);
         Assert.Equal(player.init.str + 3, player.str);
+        tree = InstanceFinder.Find<GUI_Skilltree>();
+        Assert.Equal(1, tree.GetSkillLevelByName("bash"));
+        Assert.Equal(1, tree.tier[0].lvl);
+        Assert.Equal(0, player.skillPointsAvaliable);
+        Assert.True(InstanceFinder.Find<Skillbutton_Control>().ButtonOf(tree.skills.Find(skill => skill.name == "bash")) >= 0);
         Assert.True(player.exp > player.init.experience[1]);
     }
 
