@@ -54,29 +54,6 @@ public class CombatTests : Game
         player.UpdateStats();
     }
 
-    // Frames; the stand-in's Physics.Linecast hits nothing, so a new player missile is aimed at the
-    // first enemy in its way as the linecast would.
-    void Run(float seconds)
-    {
-        for (float t = 0; t < seconds; t += Time.deltaTime) {
-            PlayerLoop.Frame();
-            foreach (MissileClass missile in missiles.missilesPlayer) {
-                if (missile.impactEnemy != null || missile.traveled > 1) continue;
-                Vector3 ahead = missile.body.transform.forward;
-                ahead.y = 0;
-                foreach (Enemy_Control enemy in Enemies) {
-                    Vector3 to = enemy.transform.position - missile.body.transform.position;
-                    to.y = 0;
-                    float along = Vector3.Dot(to, ahead.normalized);
-                    if (along > 0.3f && along < missile.impactDistance - missile.traveled && (to - ahead.normalized * along).magnitude < 0.5f) {
-                        missile.impactEnemy = enemy;
-                        missile.impactDistance = along + missile.traveled;
-                    }
-                }
-            }
-        }
-    }
-
     UserAttack Arrow(float pierce, TileEffectClass effect = null)
     {
         return new UserAttack { attackMode = eAttackMode.ranged, damageList = new List<DamageClass>(), pierceChance = pierce, tileEffectAtTarget = effect };
@@ -89,11 +66,12 @@ public class CombatTests : Game
         Dungeon_Control dungeon = InstanceFinder.Find<Dungeon_Control>();
         Assert.Equal(dungeon.enemySpawns.Count, Enemies.Count);
         Assert.All(Enemies, e => Assert.Contains(e.movement.tile, dungeon.enemySpawns));
-        Assert.Equal(3, Enemies.FindAll(e => e.name == "Ghoul" && e.life == 5 && e.attack.mode == eEnemyAttackMode.melee).Count);
+        Assert.Equal(2, Enemies.FindAll(e => e.name == "Ghoul" && e.life == 5 && e.attack.mode == eEnemyAttackMode.melee).Count);
+        Assert.Single(Enemies.FindAll(e => e.name == "Spitter" && e.kind.spits));
         Assert.Equal(2, Enemies.FindAll(e => e.name == "Imp" && e.attack.mode == eEnemyAttackMode.ranged).Count);
 
         Enemy_Control ghoul = Put("Ghoul", 5, true);
-        Run(4);
+        Wait(4);
         Assert.True(Vector2Int.Distance(ghoul.movement.tile, player.movement.tile) < 1.5f);
         Assert.True(dungeon.TileHasEntity(ghoul.movement.tile, eTileEntity.enemy));
         Assert.True(Stats.gotHitMelee > 0);
@@ -101,13 +79,13 @@ public class CombatTests : Game
         game.allEnemiesSleep = true;
         InstanceFinder.Find<Spawn_Control>().SetEnemiesSleep();
         int hits = Stats.gotHitMelee;
-        Run(3);
+        Wait(3);
         Assert.Equal(hits, Stats.gotHitMelee);
 
         Put("Imp", 5, true);
-        Run(0.1f);
+        Wait(0.1f);
         Assert.Single(missiles.missilesEnemy);
-        Run(5);
+        Wait(5);
         Assert.True(Stats.gotHitRanged > 0);
 
         game.arcade.stageIndex = 2;
@@ -125,7 +103,7 @@ public class CombatTests : Game
         Enemy_Control ghoul = Put("Ghoul", 4);
         ClickTile(ghoul.movement.tile);
         Assert.True(ghoul.selection.activeSelf);
-        Run(2.5f);
+        Wait(2.5f);
         Assert.True(ghoul.life < 5);
         Assert.True(Drawn("\"Ghoul " + Mathf.CeilToInt(ghoul.life) + "/5\""));
         player.AI.sleep = true; // picks no new target
@@ -142,10 +120,10 @@ public class CombatTests : Game
         Enemy_Control first = Put("Ghoul", 3, life: 50), second = Put("Ghoul", 6, life: 50);
         player.AI.targetEnemy = first;
         player.AddUserAttack(Arrow(100, new TileEffectClass { type = eDamageType.fire, damage = 4, chance = 100, spawnRange = 1 }));
-        Run(1.5f);
+        Wait(1.5f);
         Assert.True(first.life < 50 && second.life < 50);
         float life = second.life;
-        Run(2);
+        Wait(2);
         Assert.True(second.life < life); // the fire on its tile
     }
 
@@ -158,7 +136,7 @@ public class CombatTests : Game
         Put("Ghoul", 2, true);
         Put("Ghoul", 4, true);
         Put("Imp", 6, true);
-        Run(12);
+        Wait(12);
         Assert.Equal(2, Enemies.Count);
         Assert.Equal(ePlayerState.observe, player.AI.state);
         Assert.Equal(95, player.exp);
@@ -193,14 +171,14 @@ public class CombatTests : Game
         Put("Imp", 2).GetDamage(new List<DamageClass> { new DamageClass(eDamageType.physic, 10, 0, 0) }, false);
         Enemy_Control ghoul = Put("Ghoul", 1, true);
         player.life = 1;
-        Run(4);
+        Wait(4);
         Assert.True(player.AI.dead);
         Assert.True(ghoul.AI.sleep && player.AI.spawnAfterDeath);
         Assert.True(Drawn("You died"));
         Click(960, 560); // the restart button
         GUI_shop shop = InstanceFinder.Find<GUI_shop>();
         Assert.True(shop.guiActive);
-        Run(4);
+        Wait(4);
         Assert.False(player.AI.dead);
         Assert.Equal(eLevelType.hub, game.dungeon.type);
         Assert.Equal(player.lifeMax, player.life);
@@ -219,7 +197,7 @@ public class CombatTests : Game
         player.defense.blockChance = 100;
         ghoul.MakeDamage(false);
         ghoul.MakeDamage(false);
-        Run(1);
+        Wait(1);
         Assert.Equal(1, Stats.gotHitMelee);
         Assert.Equal(8 + 10 * (100 - player.resistFire) / 100f, Stats.gotDamage, 3);
     }
@@ -247,11 +225,11 @@ public class CombatTests : Game
         Enemy_Control ghoul = Put("Ghoul", 1, true, 100);
         ghoul.AttackFromPlayer(player, new List<DamageClass>(), 0, 100);
         Assert.Equal(eEnemyState.knockBack, ghoul.AI.state);
-        Run(0.3f);
+        Wait(0.3f);
         Assert.InRange(ghoul.distanceToPlayer, 2.3f, 2.6f);
         Assert.Equal(eEnemyState.goAgressive, ghoul.AI.state);
         ghoul.AttackFromPlayer(player, new List<DamageClass>(), 100, 0);
-        Run(1.4f);
+        Wait(1.4f);
         Assert.Equal(eEnemyState.stunned, ghoul.AI.state);
         Assert.InRange(ghoul.distanceToPlayer, 2.3f, 2.6f);
     }
@@ -264,11 +242,11 @@ public class CombatTests : Game
         TileEffect_Control effects = InstanceFinder.Find<TileEffect_Control>();
         effects.AddTileEffect(ghoul.movement.tile, eDamageType.fire, 4, 2, true, false);
         effects.AddTileEffect(player.movement.tile + Vector2Int.right, eDamageType.fire, 4, 2, true, false);
-        Run(3);
+        Wait(3);
         Assert.Equal(92, ghoul.life, 3);
         Assert.Equal(0, Stats.gotDamage);
         effects.AddTileEffect(player.movement.tile, eDamageType.poison, 4, 2, true, true);
-        Run(3);
+        Wait(3);
         Assert.Equal(8, Stats.gotDamage, 3); // 4 a second for 2 s
     }
 
@@ -280,20 +258,20 @@ public class CombatTests : Game
         ghoul.GetDamage(new List<DamageClass> { new DamageClass(eDamageType.poison, 12, 3, 0) }, false);
         ghoul.GetDamage(new List<DamageClass> { new DamageClass(eDamageType.poison, 8, 2, 0) }, false);
         Assert.Equal(100, ghoul.life);
-        Run(1.5f);
+        Wait(1.5f);
         Assert.InRange(ghoul.life, 96.5f, 97.5f);
-        Run(2);
+        Wait(2);
         Assert.InRange(ghoul.life, 93.5f, 94.5f);
         ghoul.GetDamage(new List<DamageClass> { new DamageClass(eDamageType.poison, 4, 0, 0) }, false); // weapon poison: no duration
-        Run(1);
+        Wait(1);
         Assert.InRange(ghoul.life, 93, 94);
 
         ghoul.attack.rating = 1000;
         ghoul.attack.damage = new float[] { 0, 0, 8, 0, 0, 0 };
         ghoul.MakeDamage(false);
-        Run(1.5f);
+        Wait(1.5f);
         Assert.InRange(Stats.gotDamage, 2.5f, 4.5f);
-        Run(2);
+        Wait(2);
         Assert.InRange(Stats.gotDamage, 6.4f, 6.9f); // 8 over 3 s, cut short after 2.55 s by poisonCure 15
     }
 
@@ -306,7 +284,7 @@ public class CombatTests : Game
         other.transform.position += new Vector3(0, 0, 1);
         player.attack[2].splinterChance = 100;
         player.UserAttackEnemy(first);
-        Run(1.4f);
+        Wait(1.4f);
         Assert.Equal(48, other.life, 3); // 50 % of the bow's 4
     }
 
@@ -319,7 +297,7 @@ public class CombatTests : Game
         Enemy_Control ghoul = Put("Ghoul", 1, true);
         player.StartPowerUp(ePowerUp.defend);
         Animator animator = ghoul.GetComponent<Animator>();
-        Run(6.1f);
+        Wait(6.1f);
         Assert.Equal(2, animator.triggers.FindAll(t => t == "attack").Count);
     }
 
@@ -331,7 +309,7 @@ public class CombatTests : Game
         Enemy_Control ghoul = Put("Ghoul", 1, life: 100);
         player.attack[1].damPoison = 10;
         player.InitWildBlow(100, 3);
-        Run(1);
+        Wait(1);
         List<DoTClass> dots = Get<List<DoTClass>>(ghoul, "DoT");
         Assert.Contains(dots, d => d.type == eDamageType.poison);
         Assert.DoesNotContain(dots, d => d.type == eDamageType.bleeding);
@@ -343,7 +321,7 @@ public class CombatTests : Game
         Enter();
         Enemy_Control imp = Put("Imp", 4, true);
         imp.attack.rating = 1000;
-        Run(3);
+        Wait(3);
         Assert.Contains(player.CoT, c => c.type == eCompType.walkSpeed && c.value < 0);
         Assert.True(player.getComp(player.component, eCompType.walkSpeed) < 0);
     }
@@ -355,11 +333,11 @@ public class CombatTests : Game
         player.AI.autoFightModeOn = true;
         Arm(1, 0.1f, 0.1f);
         Enemy_Control ghoul = Put("Ghoul", 1, life: 100);
-        Run(0.5f);
+        Wait(0.5f);
         Assert.Equal(ePlayerState.meleeAttack, player.AI.state);
         float life = ghoul.life;
         ClickTile(player.movement.tile);
-        Run(3);
+        Wait(3);
         Assert.True(ghoul.life < life);
     }
 
@@ -371,7 +349,7 @@ public class CombatTests : Game
         Comp(eCompType.pierceChance, 100);
         Enemy_Control first = Put("Ghoul", 3, life: 50), second = Put("Ghoul", 5, life: 50);
         player.UserAttackEnemy(first);
-        Run(1.5f);
+        Wait(1.5f);
         Assert.True(first.life < 50 && second.life < 50);
     }
 
@@ -383,7 +361,7 @@ public class CombatTests : Game
         Enemy_Control first = Put("Ghoul", 3, life: 50), second = Put("Ghoul", 5, life: 50);
         player.AI.targetEnemy = first;
         player.AddUserAttack(Arrow(1));
-        Run(1.5f);
+        Wait(1.5f);
         Assert.True(first.life < 50);
         Assert.Equal(50, second.life);
     }

@@ -359,9 +359,7 @@ public class SkillTests : Game
         player.AI.autoFightModeOn = false;
         EnterLevel(eLevelType.hell);
         PlayerLoop.Frame();
-        Enemy_Control spitter = Enemies.Find(e => e.name == "Imp");
-        spitter.kind.spits = true;
-        spitter.attack.damage = new float[] { 0, 0, 4, 0, 0, 0 };
+        Enemy_Control spitter = Enemies.Find(e => e.name == "Spitter");
         spitter.transform.position = Dungeon_Control.Tile2Pos(player.movement.tile + new Vector2Int(4, 0));
         float life = player.life;
         Wait(3);
