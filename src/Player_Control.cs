@@ -1676,6 +1676,7 @@ public class Player_Control : MonoBehaviour {
         // Only a new entry changes the component. The value is cast to int, so a fractional
         // modifier such as -12.5 walk speed is applied as -12.
         setComp(component, componentType, (int)(getComp(component, componentType) + componentValue));
+        UpdateStats();
         CoT.Add(newEntry); //otherwise add a new loot
         if (newEntry.type == eCompType.walkSpeed && newEntry.value < 0) {
             lifebarColor = new Color(0, 0, 1, 1);

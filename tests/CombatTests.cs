@@ -319,11 +319,13 @@ public class CombatTests : Game
     public void AnEnemysIceSlowsThePlayerWithoutAForceShield()
     {
         Enter();
+        float speed = player.movement.speed;
         Enemy_Control imp = Put("Imp", 4, true);
         imp.attack.rating = 1000;
         Wait(3);
         Assert.Contains(player.CoT, c => c.type == eCompType.walkSpeed && c.value < 0);
         Assert.True(player.getComp(player.component, eCompType.walkSpeed) < 0);
+        Assert.True(player.movement.speed < speed);
     }
 
     [Fact]
