@@ -689,6 +689,7 @@ public class Player_Control : MonoBehaviour {
                     }
                 }
                 break;
+            case ePlayerState.finishedAttack:
             case ePlayerState.observe:
                 // Observe picks a new target each frame while enemies exist. An active autofight
                 // engages within agroRange. Otherwise it engages only inside half of agroRange.

@@ -329,6 +329,23 @@ public class CombatTests : Game
     }
 
     [Fact]
+    public void AutofightGoesOnAfterAWildBlowThatEndedAnAttack()
+    {
+        Enter();
+        player.AI.autoFightModeOn = true;
+        Arm(1, 0.1f, 0.1f);
+        Enemy_Control ghoul = Put("Ghoul", 1, life: 100);
+        Wait(0.5f);
+        Assert.Equal(ePlayerState.meleeAttack, player.AI.state);
+        player.InitWildBlow(1, 1);
+        Wait(3f);
+        Assert.False(player.AI.wildBlow);
+        float life = ghoul.life;
+        Wait(3);
+        Assert.True(ghoul.life < life);
+    }
+
+    [Fact]
     public void AnOrderThatStartsNothingEndsAnAutoAttackSoAutofightGoesOn()
     {
         Enter();
