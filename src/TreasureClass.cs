@@ -33,6 +33,15 @@ public class TreasureClass : ScriptableObject {
     public int noDrop;
     public List<Drop> drops = new List<Drop>();
 
+    // of a folder's treasure classes the one of the highest level not above lvl, else the lowest
+    public static TreasureClass ForLevel(TreasureClass[] treasureClasses, int lvl) {
+        TreasureClass best = null;
+        foreach (TreasureClass tc in treasureClasses) {
+            if (best == null || (tc.Qlvl <= lvl ? best.Qlvl > lvl || tc.Qlvl > best.Qlvl : best.Qlvl > lvl && tc.Qlvl < best.Qlvl)) best = tc;
+        }
+        return best;
+    }
+
     // the item drops tc yields: tc itself, or the drops of its picked sub treasure classes
     public List<TreasureClass> Get(TreasureClass tc) {
         List<TreasureClass> result = new List<TreasureClass>();
