@@ -56,6 +56,7 @@ public static partial class Scenes
         game.goSkillButton.SetActive(false);
         game.sfxDungeonEvent = new AudioClip[4];
         for (int i = 0; i < game.sfxDungeonEvent.Length; i++) game.sfxDungeonEvent[i] = new AudioClip { name = "sfxDungeonEvent" + i };
+        game.sfxUI = Array.ConvertAll(Enum.GetNames(typeof(eUIsoundType)), sound => new AudioClip { name = sound });
         game.fogControl = new GameObject("Fog").AddComponent<Fog_Control>();
         FillArt(game);
 

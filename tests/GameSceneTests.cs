@@ -161,6 +161,16 @@ public class GameSceneTests : Game
     }
 
     [Fact]
+    public void QuittingInTheGameSavesTheCharacter()
+    {
+        Player_Control player = StartGame();
+        player.exp = player.init.experience[1] + 1;
+        player.CheckLvlUp();
+        PlayerLoop.ApplicationQuit();
+        Assert.Equal(2, FileIO.LoadAllArcadeGames()[0].player_lvl);
+    }
+
+    [Fact]
     public void PathsGoAroundWallsAndAClickOnAWallWalksAsFarAsThePlayerSees()
     {
         Player_Control player = StartGame();
