@@ -68,7 +68,9 @@ public class CombatTests : Game
         Assert.All(Enemies, e => Assert.Contains(e.movement.tile, dungeon.enemySpawns));
         Assert.Equal(2, Enemies.FindAll(e => e.name == "Ghoul" && e.life == 5 && e.attack.mode == eEnemyAttackMode.melee).Count);
         Assert.Single(Enemies.FindAll(e => e.name == "Spitter" && e.kind.spits));
-        Assert.Equal(2, Enemies.FindAll(e => e.name == "Imp" && e.attack.mode == eEnemyAttackMode.ranged).Count);
+        Assert.Single(Enemies.FindAll(e => e.name == "Imp" && e.attack.mode == eEnemyAttackMode.ranged));
+        Enemy_Control boss = Enemies.Find(e => e.quality == eEnemyQualityType.boss);
+        Assert.Equal(new Vector2Int(31, 34), boss.movement.tile);
 
         Enemy_Control ghoul = Put("Ghoul", 5, true);
         Wait(4);

@@ -212,8 +212,8 @@ public class StatsTests : Game
         GUI_shop shop = InstanceFinder.Find<GUI_shop>();
         Assert.True(shop.guiActive);
         Wait(3.5f);
-        Assert.Equal(new[] { 20 }, game.gameSettings.spEarned.game);
-        Assert.Equal(20, shop.shopInfo.soulpoints);
+        Assert.Equal(new[] { 70 }, game.gameSettings.spEarned.game);
+        Assert.Equal(70, shop.shopInfo.soulpoints);
         Click(1700, 930);
         Wait(1f);
 
@@ -223,14 +223,14 @@ public class StatsTests : Game
         Assert.True(Drawn("texBtMenu"));
     }
 
-    // result = stage number, times soulPointDungeonReward 20; a boss adds 50, the final stage 100
+    // result = stage number, times soulPointDungeonReward 20; the stage's boss adds 50, the final stage 100
     [Theory]
-    [InlineData(0, false, "", 20)]
-    [InlineData(4, true, "", 150)]
-    [InlineData(14, false, "", 400)]
-    [InlineData(4, true, "vip", 0)]
-    [InlineData(0, false, "maxed", 0)]
-    public void TheRewardsSoulpointsComeFromTheResultAndTheBonusAndNoneForVipOrAMaxedCap(int stage, bool boss, string owner, int soulpoints)
+    [InlineData(0, "", 70)]
+    [InlineData(4, "", 150)]
+    [InlineData(14, "", 400)]
+    [InlineData(4, "vip", 0)]
+    [InlineData(0, "maxed", 0)]
+    public void TheRewardsSoulpointsComeFromTheResultAndTheBonusAndNoneForVipOrAMaxedCap(int stage, string owner, int soulpoints)
     {
         StartGame();
         Game_Control game = InstanceFinder.Find<Game_Control>();
@@ -238,8 +238,6 @@ public class StatsTests : Game
         if (owner == "vip") InstanceFinder.Find<Iap>().MarkPaid(eProductID.vip_android.ToString());
         if (owner == "maxed") game.gameSettings.spEarned.game = new List<int> { 8510 };
         Dungeon();
-        if (boss) Enemies[0].quality = eEnemyQualityType.boss;
-        PlayerLoop.Frame();
         Kill(Enemies);
         Press("texBtContinue");
         Wait(0.8f);
