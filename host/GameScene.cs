@@ -47,7 +47,7 @@ public static partial class Scenes
 
         Game_Control game = Controller<Game_Control>();
         game.gameCam = camera;
-        game.guiSkinIblis = skin;
+        game.guiSkin = skin;
         game.mixerGame = new AudioMixerGroup { audioMixer = mixer };
         game.mixerUI = new AudioMixerGroup { audioMixer = mixer };
         game.goStatsButton = new GameObject("statsButton");

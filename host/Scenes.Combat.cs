@@ -26,7 +26,7 @@ public static partial class Scenes
         missiles.sfxSplinter = new[] { new AudioClip { name = "sfxSplinter" } };
 
         GUI_target target = InstanceFinder.Find<GUI_target>();
-        target.guiSkinIblis = InstanceFinder.Find<Game_Control>().guiSkinIblis;
+        target.guiSkin = InstanceFinder.Find<Game_Control>().guiSkin;
         FillArt(target);
 
         TileEffect_Control tileEffects = InstanceFinder.Find<TileEffect_Control>();

@@ -8,10 +8,10 @@ public static partial class Scenes
 {
     static partial void SetupInventory()
     {
-        GUISkin skin = InstanceFinder.Find<Game_Control>().guiSkinIblis;
+        GUISkin skin = InstanceFinder.Find<Game_Control>().guiSkin;
 
         GUI_Inventory inventory = InstanceFinder.Find<GUI_Inventory>();
-        inventory.guiSkinIblis = skin;
+        inventory.guiSkin = skin;
         inventory.bagCount = 3;
         inventory.bagCells = 15;
         inventory.posHeader = new Vector2(0f, 0.25f);
@@ -26,7 +26,7 @@ public static partial class Scenes
         FillArt(inventory);
 
         GUI_stash stash = InstanceFinder.Find<GUI_stash>();
-        stash.guiSkinIblis = skin;
+        stash.guiSkin = skin;
         stash.bagNumberMax = 2;
         stash.bagCells = 30;
         stash.posHeader = new Vector2(0f, 0.25f);
@@ -36,7 +36,7 @@ public static partial class Scenes
         FillArt(stash);
 
         GUI_merchant merchant = InstanceFinder.Find<GUI_merchant>();
-        merchant.guiSkinIblis = skin;
+        merchant.guiSkin = skin;
         merchant.itemsPerLoot = 2;
         merchant.stockCells = 30;
         merchant.posHeader = new Vector2(0f, 0.25f);

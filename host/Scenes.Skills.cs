@@ -9,11 +9,11 @@ public static partial class Scenes
     {
         Game_Control game = InstanceFinder.Find<Game_Control>();
         GUI_Skilltree tree = InstanceFinder.Find<GUI_Skilltree>();
-        tree.guiSkinIblis = game.guiSkinIblis;
+        tree.guiSkin = game.guiSkin;
         FillArt(tree);
 
         Skillbutton_Control buttons = InstanceFinder.Find<Skillbutton_Control>();
-        buttons.guiSkinIblis = game.guiSkinIblis;
+        buttons.guiSkin = game.guiSkin;
         buttons.button = new SkillButton[InstanceFinder.Find<Input_Control>().skillButtonPressed.Length];
         for (int i = 0; i < buttons.button.Length; i++)
         {

@@ -80,7 +80,7 @@ public static partial class Scenes
         sheet.colorTextLock = Color.white;
 
         GUI_DungeonReward reward = InstanceFinder.Find<GUI_DungeonReward>();
-        reward.guiSkinIblis = sheet.guiSkinIblis;
+        reward.guiSkin = sheet.guiSkinIblis;
         FillArt(reward);
         reward.posWindow = new Rect(-3f, 1f, 6f, 5.5f);
         reward.heightHeader = 0.3f;

@@ -47,7 +47,7 @@ public class GUI_Inventory : MonoBehaviour {
     public float noticeDuration = 2f;
 
     [Header("Art")]
-    public GUISkin guiSkinIblis;
+    public GUISkin guiSkin;
     public Texture2D texWallPaper;
     public Texture2D texSlot;
     public Texture2D texSelected;
@@ -100,7 +100,7 @@ public class GUI_Inventory : MonoBehaviour {
             if (save.bag < 0 && save.cell < body.Length && body[save.cell] == null) {
                 body[save.cell] = item;
                 playerControl.AddItem(item, false);
-            } else if ((save.bag < 0 || save.bag >= bag.Count || !PlaceInBag(item, save.bag, save.cell)) && !AddToBag(item)) {
+            } else if ((save.bag < 0 || save.bag >= bag.Count || !PlaceInBag(bag[save.bag], item, save.cell)) && !AddToBag(item)) {
                 lootControl.DropItems(new List<ItemClass> { item }, playerControl.movement.tile);
             }
         }
@@ -115,12 +115,7 @@ public class GUI_Inventory : MonoBehaviour {
         for (int slot = 0; slot < body.Length; slot++) {
             if (body[slot] != null) arcade.player_items.Add(new StoryData.ItemSave(body[slot], -1, slot));
         }
-        for (int b = 0; b < bag.Count; b++) {
-            for (int c = 0; c < bag[b].Length; c++) {
-                if (bag[b][c] == null || (c >= 5 && bag[b][c - 5] == bag[b][c])) continue;
-                arcade.player_items.Add(new StoryData.ItemSave(bag[b][c], b, c));
-            }
-        }
+        for (int b = 0; b < bag.Count; b++) SaveBag(bag[b], b, arcade.player_items);
     }
 
     public void AddSetItem(ItemClass item) {
@@ -237,20 +232,34 @@ public class GUI_Inventory : MonoBehaviour {
 
     // Puts the item into the first free place of the usable bags.
     public bool AddToBag(ItemClass item) {
-        for (int b = 0; b < bagNumberMax && b < bag.Count; b++) {
-            for (int c = 0; c < bag[b].Length; c++) {
-                if (PlaceInBag(item, b, c)) return true;
+        return AddToBags(bag, bagNumberMax, item);
+    }
+
+    // the first free place in the first bags (of the inventory, the stash or the merchant's stock)
+    public static bool AddToBags(IList<ItemClass[]> bags, int bagCount, ItemClass item) {
+        for (int b = 0; b < bagCount && b < bags.Count; b++) {
+            for (int c = 0; c < bags[b].Length; c++) {
+                if (PlaceInBag(bags[b], item, c)) return true;
             }
         }
         return false;
     }
 
-    bool PlaceInBag(ItemClass item, int b, int c) {
-        if (c < 0 || c >= bag[b].Length || bag[b][c] != null) return false;
-        if (item.invBig && (c + 5 >= bag[b].Length || bag[b][c + 5] != null)) return false;
-        bag[b][c] = item;
-        if (item.invBig) bag[b][c + 5] = item;
+    // a big item fills its cell and the one below it (5 on)
+    public static bool PlaceInBag(ItemClass[] cells, ItemClass item, int c) {
+        if (c < 0 || c >= cells.Length || cells[c] != null) return false;
+        if (item.invBig && (c + 5 >= cells.Length || cells[c + 5] != null)) return false;
+        cells[c] = item;
+        if (item.invBig) cells[c + 5] = item;
         return true;
+    }
+
+    // what a save keeps of a bag: each item once, with its cell
+    public static void SaveBag(ItemClass[] cells, int b, List<StoryData.ItemSave> items) {
+        for (int c = 0; c < cells.Length; c++) {
+            if (cells[c] == null || (c >= 5 && cells[c - 5] == cells[c])) continue;
+            items.Add(new StoryData.ItemSave(cells[c], b, c));
+        }
     }
 
     void RemoveFromBag(ItemClass item) {
@@ -346,8 +355,8 @@ public class GUI_Inventory : MonoBehaviour {
         RemoveFromBag(item);
         if (old != null) {
             // the worn item takes the new one's place in the bag
-            if (!PlaceInBag(old, b, c) && !AddToBag(old)) {
-                PlaceInBag(item, b, c);
+            if (!PlaceInBag(bag[b], old, c) && !AddToBag(old)) {
+                PlaceInBag(bag[b], item, c);
                 ShowNotice(keyword.bagsFull);
                 return;
             }
@@ -389,7 +398,7 @@ public class GUI_Inventory : MonoBehaviour {
 
     void OnGUI() {
         if (keyword == null) return;
-        GUI.skin = guiSkinIblis;
+        GUI.skin = guiSkin;
         GUI.depth = 5;
         GUI.skin.customStyles[7].fontSize = (int)(boxSide * fontSizeText);
         if (notice != null && Time.time - noticeStart < noticeDuration) {

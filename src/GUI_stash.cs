@@ -19,7 +19,7 @@ public class GUI_stash : MonoBehaviour {
     public Vector2 posClose;
 
     [Header("Art")]
-    public GUISkin guiSkinIblis;
+    public GUISkin guiSkin;
     public Texture2D texWallPaper;
     public Texture2D texBtClose;
 
@@ -45,7 +45,7 @@ public class GUI_stash : MonoBehaviour {
         for (int b = 0; b < stashData.inventoryItem.Count && b < bag.Length; b++) {
             foreach (StoryData.ItemSave save in stashData.inventoryItem[b]) {
                 ItemClass item = save.GetItem();
-                if (!PlaceInBag(item, b, save.cell) && !AddToBag(item, bag.Length)) Debug.LogWarning("stash is full, lost " + item.nameID);
+                if (!GUI_Inventory.PlaceInBag(bag[b], item, save.cell) && !GUI_Inventory.AddToBags(bag, bag.Length, item)) Debug.LogWarning("stash is full, lost " + item.nameID);
             }
         }
     }
@@ -55,10 +55,7 @@ public class GUI_stash : MonoBehaviour {
         stashData.inventoryItem = new List<List<StoryData.ItemSave>>();
         for (int b = 0; b < bag.Length; b++) {
             List<StoryData.ItemSave> items = new List<StoryData.ItemSave>();
-            for (int c = 0; c < bag[b].Length; c++) {
-                if (bag[b][c] == null || (c >= 5 && bag[b][c - 5] == bag[b][c])) continue;
-                items.Add(new StoryData.ItemSave(bag[b][c], b, c));
-            }
+            GUI_Inventory.SaveBag(bag[b], b, items);
             stashData.inventoryItem.Add(items);
         }
         FileIO.SaveStash(stashData);
@@ -73,28 +70,11 @@ public class GUI_stash : MonoBehaviour {
     // An item from the inventory: into the shown bag if it has room, else any usable bag.
     public bool StoreItem(ItemClass item) {
         for (int c = 0; c < bag[bagShown].Length; c++) {
-            if (PlaceInBag(item, bagShown, c)) return true;
+            if (GUI_Inventory.PlaceInBag(bag[bagShown], item, c)) return true;
         }
-        if (AddToBag(item, bagNumberMax)) return true;
+        if (GUI_Inventory.AddToBags(bag, bagNumberMax, item)) return true;
         inventoryControl.ShowNotice(Localization.Translate("gui.stash.full"));
         return false;
-    }
-
-    bool AddToBag(ItemClass item, int bags) {
-        for (int b = 0; b < bags && b < bag.Length; b++) {
-            for (int c = 0; c < bag[b].Length; c++) {
-                if (PlaceInBag(item, b, c)) return true;
-            }
-        }
-        return false;
-    }
-
-    bool PlaceInBag(ItemClass item, int b, int c) {
-        if (c < 0 || c >= bag[b].Length || bag[b][c] != null) return false;
-        if (item.invBig && (c + 5 >= bag[b].Length || bag[b][c + 5] != null)) return false;
-        bag[b][c] = item;
-        if (item.invBig) bag[b][c + 5] = item;
-        return true;
     }
 
     // to the inventory's bags
@@ -124,7 +104,7 @@ public class GUI_stash : MonoBehaviour {
 
     void OnGUI() {
         if (!guiActive) return;
-        GUI.skin = guiSkinIblis;
+        GUI.skin = guiSkin;
         GUI.depth = 5;
         GUI.color = Color.white;
         GUI.DrawTexture(new Rect(0, 0, 5 * boxSide, Screen.height), texWallPaper);

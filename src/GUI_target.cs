@@ -3,7 +3,7 @@ using UnityEngine;
 // The player's target at the top of the screen: its name and its life.
 public class GUI_target : MonoBehaviour
 {
-    public GUISkin guiSkinIblis;
+    public GUISkin guiSkin;
     public Texture2D texLifeBar;
     public Texture2D texLifeBarBG;
     public Rect posTarget = new Rect(-2f, 0.2f, 4f, 0.3f); // in boxSides (Screen.height / 8) from the top centre
@@ -19,7 +19,7 @@ public class GUI_target : MonoBehaviour
     void OnGUI()
     {
         if (target == null || !target.AI.isAlive) return;
-        GUI.skin = guiSkinIblis;
+        GUI.skin = guiSkin;
         GUI.depth = 5;
         float boxSide = Screen.height / 8f;
         Rect bar = new Rect(Screen.width / 2 + posTarget.x * boxSide, posTarget.y * boxSide, posTarget.width * boxSide, posTarget.height * boxSide);

@@ -9,7 +9,7 @@ using UnityEngine;
 public class Skillbutton_Control : MonoBehaviour
 {
     public SkillButton[] button;
-    public GUISkin guiSkinIblis;
+    public GUISkin guiSkin;
     public float inductionMax = 5f;     // longest wait for backFromAttack
 
     Player_Control playerControl;
@@ -168,7 +168,7 @@ public class Skillbutton_Control : MonoBehaviour
     void OnGUI()
     {
         if (!gameControl.guiInfo[(int)eGuiMode.ui].on || playerControl.AI.dead) return;
-        GUI.skin = guiSkinIblis;
+        GUI.skin = guiSkin;
         GUI.depth = 5;
         for (int i = 0; i < button.Length; i++) {
             if (!button[i].active) continue;
