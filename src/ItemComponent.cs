@@ -6,6 +6,8 @@ public class ItemComponent {
     public eItemCompType type;
     public int value;
 
+    public ItemComponent() { }
+
     public ItemComponent(eItemCompType type, int value) {
         this.type = type;
         this.value = value;
