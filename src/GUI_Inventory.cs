@@ -121,8 +121,7 @@ public class GUI_Inventory : MonoBehaviour {
     public void AddSetItem(ItemClass item) {
         if (item.setData == null) return;
         foreach (structEquipedSets equiped in equipedSets) {
-            if (SameSet(equiped.set, item.setData)) {
-                item.setData = equiped.set;     // one set object for all its worn pieces
+            if (equiped.set == item.setData) {
                 if (!equiped.setItemID.Contains(item.setItemID)) equiped.setItemID.Add(item.setItemID);
                 return;
             }
@@ -136,7 +135,7 @@ public class GUI_Inventory : MonoBehaviour {
     public void RemoveSetItem(ItemClass item) {
         if (item.setData == null) return;
         for (int i = 0; i < equipedSets.Count; i++) {
-            if (SameSet(equipedSets[i].set, item.setData)) {
+            if (equipedSets[i].set == item.setData) {
                 equipedSets[i].setItemID.Remove(item.setItemID);
                 if (equipedSets[i].setItemID.Count == 0) equipedSets.RemoveAt(i);
                 return;
@@ -145,10 +144,6 @@ public class GUI_Inventory : MonoBehaviour {
     }
 
     // one set asset, even when each item loaded its own copy of it
-    static bool SameSet(SetItemClass a, SetItemClass b) {
-        return a == b || (!string.IsNullOrEmpty(a.name) && a.name == b.name);
-    }
-
     // The bonuses of the worn sets, as item_info lists them: from two pieces on bonusProp[0] up to
     // one bonus per worn piece, and the last bonus for the full set.
     public List<PropertyClassNew> GetSetProperties() {

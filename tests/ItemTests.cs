@@ -30,7 +30,7 @@ public class ItemTests : Game
 
     static PropertyClassNew Property(string name, int value)
     {
-        PropertyClass p = PropertyClass.Load("Data/PropertyClass/" + name);
+        PropertyClass p = Resources.Load<PropertyClass>("Data/PropertyClass/" + name);
         return new PropertyClassNew { key_description = p.keyName, description = p.description, execMode = p.execMode, modType = p.modType,
             itemComponent = p.itemComponent, totalComponent = p.totalComponent, costMultiplier = p.costMultiplier, value = value };
     }

@@ -134,7 +134,8 @@ namespace UnityEngine
                 foreach (JsonElement item in e.EnumerateArray()) list.Add(Convert(item, elementType, null, file));
                 return list;
             }
-            if (typeof(Object).IsAssignableFrom(t)) return current;
+            // a reference to another asset is its Resources path
+            if (typeof(Object).IsAssignableFrom(t)) return e.ValueKind == JsonValueKind.String ? Load(e.GetString(), t) : current;
             if (e.ValueKind == JsonValueKind.Object) return Fill(current ?? Activator.CreateInstance(t), e, file);
             throw new FormatException("cannot read " + e.ValueKind + " as " + t.Name);
         }
