@@ -423,16 +423,25 @@ public class GUI_Inventory : MonoBehaviour {
         float wait = lastIdentify + playerControl.cooldownIdentify - Time.time;
         if (wait > 0) GUI.Label(new Rect(posIdentify.x * boxSide, posIdentify.y * boxSide, 0, 0), string.Format(keyword.identifyIn, Mathf.CeilToInt(wait)), "bold_right");
 
-        ItemClass[] cells = bag[bagShown];
+        ItemClass used = DrawBag(bag[bagShown], posBag, eItemFrom.inventory);
+        if (used != null) UseBagItem(used);
+        GUI.EndGroup();
+    }
+
+    // A bag's cells, 5 a row from origin (in boxSide), for the inventory, the stash and the
+    // merchant; returns the item that a second click uses.
+    public ItemClass DrawBag(ItemClass[] cells, Vector2 origin, eItemFrom from) {
+        ItemClass used = null;
         for (int c = 0; c < cells.Length; c++) {
-            Vector2 pos = posBag + new Vector2(c % 5, c / 5);
+            Vector2 pos = origin + new Vector2(c % 5, c / 5);
+            GUI.color = Color.white;
             if (cells[c] == null) {
                 GUI.DrawTexture(Box(pos), texSlot);
             } else if (c < 5 || cells[c - 5] != cells[c]) {
                 ItemClass item = cells[c];
-                if (DrawItem(Box(pos, 1, item.invBig ? 2 : 1), item) && Select(item, eItemFrom.inventory)) UseBagItem(item);
+                if (DrawItem(Box(pos, 1, item.invBig ? 2 : 1), item) && Select(item, from)) used = item;
             }
         }
-        GUI.EndGroup();
+        return used;
     }
 }

@@ -118,16 +118,7 @@ public class GUI_stash : MonoBehaviour {
             GUI.color = b == bagShown ? Color.white : Color.gray;
             if (GUI.Button(Box(posBagTabs + new Vector2(b, 0), 1, 0.5f), (b + 1).ToString(), "button")) bagShown = b;
         }
-        ItemClass[] cells = bag[bagShown];
-        for (int c = 0; c < cells.Length; c++) {
-            Vector2 pos = posBag + new Vector2(c % 5, c / 5);
-            GUI.color = Color.white;
-            if (cells[c] == null) {
-                GUI.DrawTexture(Box(pos), inventoryControl.texSlot);
-            } else if (c < 5 || cells[c - 5] != cells[c]) {
-                ItemClass item = cells[c];
-                if (inventoryControl.DrawItem(Box(pos, 1, item.invBig ? 2 : 1), item) && inventoryControl.Select(item, eItemFrom.stash)) TakeItem(item);
-            }
-        }
+        ItemClass taken = inventoryControl.DrawBag(bag[bagShown], posBag, eItemFrom.stash);
+        if (taken != null) TakeItem(taken);
     }
 }
