@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The game menu's settings page; loads the character to play.
+// Loads the character to play again, as the shop asks when it closes in the game.
 public class GUI_GameSettings : MonoBehaviour
 {
     // Reloads the character from its save and the settings from theirs (the shop shares the
