@@ -330,8 +330,8 @@ public class CombatTests : Game
         Assert.True(player.movement.speed < speed);
     }
 
-    [Fact]
-    public void AutofightGoesOnAfterAWildBlowThatEndedAnAttack()
+    // autofight on, a weak sword, a tough ghoul beside the player that he is hitting
+    Enemy_Control AutoAttackAGhoul()
     {
         Enter();
         player.AI.autoFightModeOn = true;
@@ -339,6 +339,13 @@ public class CombatTests : Game
         Enemy_Control ghoul = Put("Ghoul", 1, life: 100);
         Wait(0.5f);
         Assert.Equal(ePlayerState.meleeAttack, player.AI.state);
+        return ghoul;
+    }
+
+    [Fact]
+    public void AutofightGoesOnAfterAWildBlowThatEndedAnAttack()
+    {
+        Enemy_Control ghoul = AutoAttackAGhoul();
         player.InitWildBlow(1, 1);
         Wait(3f);
         Assert.False(player.AI.wildBlow);
@@ -350,12 +357,7 @@ public class CombatTests : Game
     [Fact]
     public void AnOrderThatStartsNothingEndsAnAutoAttackSoAutofightGoesOn()
     {
-        Enter();
-        player.AI.autoFightModeOn = true;
-        Arm(1, 0.1f, 0.1f);
-        Enemy_Control ghoul = Put("Ghoul", 1, life: 100);
-        Wait(0.5f);
-        Assert.Equal(ePlayerState.meleeAttack, player.AI.state);
+        Enemy_Control ghoul = AutoAttackAGhoul();
         float life = ghoul.life;
         ClickTile(player.movement.tile);
         Wait(3);
