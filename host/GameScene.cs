@@ -199,6 +199,10 @@ public static partial class Scenes
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "tile {0},{1} at {2} {3}", tile.x, tile.y, Mathf.RoundToInt(screen.x), Mathf.RoundToInt(Screen.height - screen.y));
         }
         seen.Add("level " + game.dungeon.type + " stage " + (game.arcade.stageIndex + 1));
+        MinimapControl minimap = InstanceFinder.Find<MinimapControl>();
+        Color32[] fog = minimap.texFoW.GetPixels32();
+        seen.Add("minimap " + (minimap.GetComponent<Renderer>().enabled ? "shown" : "hidden") + " fog " + (game.fogControl.gameObject.activeSelf ? "on" : "off")
+            + " revealed " + System.Array.FindAll(fog, cell => cell.r + cell.g + cell.b > 0).Length + "/" + fog.Length);
         seen.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "player {0} {1} life {2:0}/{3:0} level {4} experience {5:0} state {6} gold {7}",
             game.playerName, At(player.movement.tile), player.life, player.lifeMax, player.lvl, player.exp, player.AI.state, InstanceFinder.Find<GUI_Inventory>().gold));
         foreach (var list in InstanceFinder.Find<Spawn_Control>().enemies)

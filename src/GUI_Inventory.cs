@@ -120,30 +120,21 @@ public class GUI_Inventory : MonoBehaviour {
 
     public void AddSetItem(ItemClass item) {
         if (item.setData == null) return;
-        foreach (structEquipedSets equiped in equipedSets) {
-            if (equiped.set == item.setData) {
-                if (!equiped.setItemID.Contains(item.setItemID)) equiped.setItemID.Add(item.setItemID);
-                return;
-            }
-        }
-        structEquipedSets newSet = new structEquipedSets();
-        newSet.set = item.setData;
-        newSet.setItemID = new List<int> { item.setItemID };
-        equipedSets.Add(newSet);
+        List<int> worn = SetEntry(item.setData).setItemID;
+        if (!worn.Contains(item.setItemID)) worn.Add(item.setItemID);
     }
 
     public void RemoveSetItem(ItemClass item) {
-        if (item.setData == null) return;
-        for (int i = 0; i < equipedSets.Count; i++) {
-            if (equipedSets[i].set == item.setData) {
-                equipedSets[i].setItemID.Remove(item.setItemID);
-                if (equipedSets[i].setItemID.Count == 0) equipedSets.RemoveAt(i);
-                return;
-            }
-        }
+        if (item.setData != null) SetEntry(item.setData).setItemID.Remove(item.setItemID);
     }
 
-    // one set asset, even when each item loaded its own copy of it
+    // The set's entry with the pieces worn, made when a piece is first worn or shown: item_info
+    // lists the set's pieces from it, worn or not.
+    structEquipedSets SetEntry(SetItemClass set) {
+        if (!equipedSets.Exists(equiped => equiped.set == set)) equipedSets.Add(new structEquipedSets { set = set, setItemID = new List<int>() });
+        return equipedSets.Find(equiped => equiped.set == set);
+    }
+
     // The bonuses of the worn sets, as item_info lists them: from two pieces on bonusProp[0] up to
     // one bonus per worn piece, and the last bonus for the full set.
     public List<PropertyClassNew> GetSetProperties() {
@@ -270,6 +261,7 @@ public class GUI_Inventory : MonoBehaviour {
         if (selected == item && selectedFrom == from) return true;
         selected = item;
         selectedFrom = from;
+        if (item.setData != null) SetEntry(item.setData);
         infoControl.ShowItemInfo(item, from);
         infoControl.toggleInfo(true);
         return false;

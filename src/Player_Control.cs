@@ -941,7 +941,7 @@ public class Player_Control : MonoBehaviour {
         // only when sight is blocked.
         Vector2Int newTile = remote.dungeonControl.checkTileLoS(movement.tile, target);
         if (newTile != target) {
-            newPath = remote.dungeonControl.MakePath(transform.position, Dungeon_Control.Tile2Pos(target), movement.AStarDepth);
+            newPath = remote.dungeonControl.MakePath(Dungeon_Control.Tile2Pos(movement.tile), Dungeon_Control.Tile2Pos(target), movement.AStarDepth);
         }
         // If A* finds nothing, the player walks to the furthest tile in line of sight instead of
         // standing still.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -127,6 +128,19 @@ public class CombatTests : Game
         float life = second.life;
         Wait(2);
         Assert.True(second.life < life); // the fire on its tile
+    }
+
+    [Fact]
+    public void APiercingArrowHitsItsEnemyOnceAndFliesOnToTheNext()
+    {
+        Enter();
+        Arm(2, 1, 1);
+        Enemy_Control first = Put("Ghoul", 3, life: 50), second = Put("Ghoul", 6, life: 50);
+        player.AI.targetEnemy = first;
+        player.AddUserAttack(Arrow(100));
+        for (int frame = 0; frame < 60 && first.life == 50; frame++) PlayerLoop.Frame();
+        Assert.True(first.life < 50);
+        Assert.Same(second, missiles.missilesPlayer.Single().impactEnemy);
     }
 
     [Fact]

@@ -93,6 +93,7 @@ public class GameSceneTests : Game
         Vector2Int fog = player.movement.tile / minimap.scaleFoW;
         Assert.Equal(Color.white, minimap.texFoW.GetPixel(fog.x, fog.y));
         Assert.Equal(Color.black, minimap.texFoW.GetPixel(9, 0));
+        Assert.Contains("minimap shown fog on revealed 9/100", Scenes.World());
 
         ClickTile(new Vector2Int(12, 37));
         Wait(3f);
@@ -214,5 +215,23 @@ public class GameSceneTests : Game
         Assert.NotEqual(start, player.movement.sectorNow);
         Assert.Equal(start, player.movement.sectorLast);
         Assert.Same(Dungeon.activeSectors[player.movement.sectorNow].LOGIC.transform, player.transform.parent);
+    }
+
+    [Fact]
+    public void APathFromAStopStartsOnThePlayersTileAndTakesHimOntoThePortal()
+    {
+        Player_Control player = StartGame();
+        player.AI.autoFightModeOn = false;
+        EnterLevel(eLevelType.hell);
+        foreach (Enemy_Control enemy in InstanceFinder.Find<Spawn_Control>().enemies[(int)eCompareType.enemy]) enemy.AI.sleep = true;
+        ClickTile(new Vector2Int(3, 5));
+        Wait(7f);
+        ClickTile(new Vector2Int(21, 5));
+        Wait(6f);
+        Assert.Equal(new Vector2Int(21, 5), player.movement.tile);
+
+        ClickTile(new Vector2Int(33, 7));
+        Wait(8f);
+        Assert.Equal(eLevelType.hub, InstanceFinder.Find<Game_Control>().dungeon.type);
     }
 }

@@ -376,6 +376,20 @@ public class InventoryTests : Game
     }
 
     [Fact]
+    public void ASetPiecesInfoListsItsSetWithNoPieceWorn()
+    {
+        StartGame();
+        ItemClass visor = Items.GetItem(eItemType.helm, eItemQuality.set, 5);
+        Give(visor);
+        OpenInventory();
+        Press(visor.nameID);
+
+        Assert.False(Drawn("Set Error"));
+        Assert.True(Drawn("• " + visor.setData.setName + " •"));
+        Assert.True(Drawn(visor.setData.items[1].itemName + "</color>"));
+    }
+
+    [Fact]
     public void HitsWearTheArmourAndAttacksTheWeaponUntilTheyBreakAndComeOff()
     {
         Player_Control player = StartGame();

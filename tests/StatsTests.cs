@@ -103,6 +103,20 @@ public class StatsTests : Game
     }
 
     [Fact]
+    public void CloseShopOverTheHudsStatsButtonClosesOnlyTheShop()
+    {
+        Continue(2);
+        GUI_shop shop = InstanceFinder.Find<GUI_shop>();
+        shop.InitShop(eShopFrom.death, 0f);
+        Wait(4f);
+        Click(1700, 1000);
+        Wait(1f);
+
+        Assert.False(shop.guiActive);
+        Assert.False(InstanceFinder.Find<playerStats>().guiActive || InstanceFinder.Find<Game_Control>().guiInfo[(int)eGuiMode.inventory].on);
+    }
+
+    [Fact]
     public void TheCapNoticeOpensTheShopSavedInTheHubAndClosingItReloadsTheCharacterWithTheRaisedCap()
     {
         Player_Control player = Continue(9, 34);
@@ -221,6 +235,23 @@ public class StatsTests : Game
         Assert.Equal(eLevelType.hub, game.dungeon.type);
         Assert.Equal(new Vector2Int(9, 9), player.movement.tile);
         Assert.True(Drawn("texBtMenu"));
+    }
+
+    [Fact]
+    public void TheDropsOfTheLastEnemyLieInTheNextHub()
+    {
+        StartGame();
+        Game_Control game = Dungeon();
+        Kill(Enemies);
+        List<ItemClass> drops = InstanceFinder.Find<GUI_DungeonReward>().itemsToDropInNextHUB.ToList();
+        Assert.NotEmpty(drops);
+        Press("texBtContinue");
+        Wait(3.5f);
+        Click(1700, 930);
+        Wait(1f);
+
+        Assert.Equal(eLevelType.hub, game.dungeon.type);
+        Assert.Equal(drops, InstanceFinder.Find<floorLoot>().loot.Select(lying => lying.item));
     }
 
     // result = stage number, times soulPointDungeonReward 20; the stage's boss adds 50, the final stage 100

@@ -133,9 +133,10 @@ namespace UnityEngine
                 Vector2 f = a - new Vector2(c3.x, c3.z);
                 float qa = Vector2.Dot(d, d), qb = 2f * Vector2.Dot(f, d), qc = Vector2.Dot(f, f) - capsule.radius * capsule.radius;
                 float disc = qb * qb - 4f * qa * qc;
-                if (qa == 0f || disc < 0f) continue;
-                float t = Mathf.Max(0f, (-qb - Mathf.Sqrt(disc)) / (2f * qa));
-                if (t > 1f || (-qb + Mathf.Sqrt(disc)) / (2f * qa) < 0f || t >= best) continue;
+                // as in Unity, a collider that holds the start is not hit
+                if (qa == 0f || disc < 0f || qc <= 0f) continue;
+                float t = (-qb - Mathf.Sqrt(disc)) / (2f * qa);
+                if (t < 0f || t > 1f || t >= best) continue;
                 best = t;
                 hitInfo = new RaycastHit { point = start + (end - start) * t, transform = go.transform };
             }

@@ -58,11 +58,11 @@ namespace UnityEngine
 
     public sealed class Event
     {
-        static readonly Event repaint = new Event { type = EventType.Repaint };
+        internal static readonly Event now = new Event { type = EventType.Repaint };
 
         public EventType type;
 
-        public static Event current => repaint;
+        public static Event current => now;
     }
 
     public class GUIStyle
@@ -94,7 +94,7 @@ namespace UnityEngine
         }
     }
 
-    // hotControl is not 0 while the mouse button that went down on a GUI control is held.
+    // hotControl is the control that took the mouse-down, while the button is held; 0 when none did.
     public static class GUIUtility
     {
         public static int hotControl;
@@ -107,7 +107,8 @@ namespace UnityEngine
         static readonly Stack<Vector2> groups = new Stack<Vector2>();
         static Vector2 offset;
         static string nextControlName, focused = "";
-        static int unnamedFields;
+        static int unnamedFields, controls;
+        static object owner, hotOwner;
 
         // Driver API: one line per Label/Button/DrawTexture/TextField of the current frame; lastFrame is the finished one.
         public static List<string> record = new List<string>();
@@ -121,18 +122,21 @@ namespace UnityEngine
 
         public static GUISkin skin { get => currentSkin; set => currentSkin = value ?? defaultSkin; }
 
-        internal static void BeginFrame()
+        internal static void BeginFrame(EventType type = EventType.Repaint)
         {
+            Event.now.type = type;
             record = new List<string>();
             unnamedFields = 0;
         }
 
-        internal static void BeginBehaviour()
+        internal static void BeginBehaviour(object behaviour = null, int behaviourDepth = 0)
         {
             currentSkin = defaultSkin;
             color = backgroundColor = contentColor = Color.white;
             enabled = true;
-            depth = 0;
+            depth = behaviourDepth;
+            owner = behaviour;
+            controls = 0;
             groups.Clear();
             offset = Vector2.zero;
             nextControlName = null;
@@ -143,6 +147,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             GUIUtility.hotControl = 0;
+            hotOwner = null;
             defaultSkin = new GUISkin { name = "default" };
             BeginBehaviour();
             record = new List<string>();
@@ -182,7 +187,7 @@ namespace UnityEngine
         {
             string id = nextControlName ?? "#textfield" + unnamedFields++;
             Rect screen = ToScreen(position);
-            if (enabled && Input.GetMouseButtonDown(0) && screen.Contains(Input.guiMouse)) focused = id;
+            if (Hot(screen) && Event.current.type == EventType.MouseDown) focused = id;
             text ??= "";
             if (enabled && focused == id && Input.typed.Length > 0)
             {
@@ -200,10 +205,19 @@ namespace UnityEngine
 
         static bool Press(string kind, Rect position, string what, GUIStyle style)
         {
-            bool clicked = enabled && Input.GetMouseButtonUp(0) && ToScreen(position).Contains(Input.guiMouse);
-            if (enabled && Input.GetMouseButtonDown(0) && ToScreen(position).Contains(Input.guiMouse)) GUIUtility.hotControl = 1;
+            bool clicked = Hot(ToScreen(position)) && Event.current.type == EventType.MouseUp;
             Record(kind, position, what, style, enabled ? "" : " (disabled)");
             return clicked;
+        }
+
+        // As in Unity, a mouse-down goes to the first enabled control under it, which becomes
+        // hotControl (its number in its script's OnGUI); only that control sees the mouse-up.
+        static bool Hot(Rect screen)
+        {
+            int id = ++controls;
+            if (!enabled || !screen.Contains(Input.guiMouse)) return false;
+            if (Event.current.type == EventType.MouseDown && GUIUtility.hotControl == 0) { GUIUtility.hotControl = id; hotOwner = owner; }
+            return GUIUtility.hotControl == id && hotOwner == owner;
         }
 
         static Rect ToScreen(Rect r) => new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
@@ -30,19 +31,30 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in all)
                 if (World.Live(mb) && mb.onEnabled && mb.started) World.Call(mb, "LateUpdate");
 
-            GUI.BeginFrame();
-            foreach (MonoBehaviour mb in all)
-            {
-                if (!World.Live(mb) || !mb.onEnabled || !mb.started || !World.Has(mb, "OnGUI")) continue;
-                GUI.BeginBehaviour();
-                World.Call(mb, "OnGUI");
-            }
+            // As in Unity, a mouse press or release goes to OnGUI from the lowest GUI.depth (drawn on
+            // top) up; then everything repaints from the highest depth down.
+            MonoBehaviour[] guis = all.Where(mb => World.Has(mb, "OnGUI")).ToArray();
+            if (Input.GetMouseButtonDown(0)) GUIPass(guis.OrderBy(mb => mb.guiDepth), EventType.MouseDown);
+            if (Input.GetMouseButtonUp(0)) GUIPass(guis.OrderBy(mb => mb.guiDepth), EventType.MouseUp);
+            GUIPass(guis.OrderByDescending(mb => mb.guiDepth), EventType.Repaint);
             GUI.EndFrame();
 
             Coroutine.RunPass(true);
             World.EndOfFrame();
             Input.EndFrame();
             SceneManager.RunPending();
+        }
+
+        static void GUIPass(IEnumerable<MonoBehaviour> guis, EventType type)
+        {
+            GUI.BeginFrame(type);
+            foreach (MonoBehaviour mb in guis)
+            {
+                if (!World.Live(mb) || !mb.onEnabled || !mb.started) continue;
+                GUI.BeginBehaviour(mb, mb.guiDepth);
+                World.Call(mb, "OnGUI");
+                mb.guiDepth = GUI.depth;
+            }
         }
 
         public static void ApplicationPause(bool pause)
