@@ -60,6 +60,15 @@ public class CombatTests : Game
         return new UserAttack { attackMode = eAttackMode.ranged, damageList = new List<DamageClass>(), pierceChance = pierce, tileEffectAtTarget = effect };
     }
 
+    // two ghouls of life 50 east of the player, 3 and dx tiles away; the arrow flies at the first
+    (Enemy_Control, Enemy_Control) ShootAtTwoGhouls(UserAttack arrow, int dx)
+    {
+        Enemy_Control first = Put("Ghoul", 3, life: 50), second = Put("Ghoul", dx, life: 50);
+        player.AI.targetEnemy = first;
+        player.AddUserAttack(arrow);
+        return (first, second);
+    }
+
     [Fact]
     public void EnemiesStandOnTheEnemyTilesWalkToThePlayerAndHitHimInMeleeAndWithMissiles()
     {
@@ -120,9 +129,7 @@ public class CombatTests : Game
     {
         Enter(2);
         Arm(2, 2, 2);
-        Enemy_Control first = Put("Ghoul", 3, life: 50), second = Put("Ghoul", 6, life: 50);
-        player.AI.targetEnemy = first;
-        player.AddUserAttack(Arrow(100, new TileEffectClass { type = eDamageType.fire, damage = 4, chance = 100, spawnRange = 1 }));
+        (Enemy_Control first, Enemy_Control second) = ShootAtTwoGhouls(Arrow(100, new TileEffectClass { type = eDamageType.fire, damage = 4, chance = 100, spawnRange = 1 }), 6);
         Wait(1.5f);
         Assert.True(first.life < 50 && second.life < 50);
         float life = second.life;
@@ -135,9 +142,7 @@ public class CombatTests : Game
     {
         Enter();
         Arm(2, 1, 1);
-        Enemy_Control first = Put("Ghoul", 3, life: 50), second = Put("Ghoul", 6, life: 50);
-        player.AI.targetEnemy = first;
-        player.AddUserAttack(Arrow(100));
+        (Enemy_Control first, Enemy_Control second) = ShootAtTwoGhouls(Arrow(100), 6);
         for (int frame = 0; frame < 60 && first.life == 50; frame++) PlayerLoop.Frame();
         Assert.True(first.life < 50);
         Assert.Same(second, missiles.missilesPlayer.Single().impactEnemy);
@@ -395,9 +400,7 @@ public class CombatTests : Game
     {
         Enter();
         Arm(2, 1, 1);
-        Enemy_Control first = Put("Ghoul", 3, life: 50), second = Put("Ghoul", 5, life: 50);
-        player.AI.targetEnemy = first;
-        player.AddUserAttack(Arrow(1));
+        (Enemy_Control first, Enemy_Control second) = ShootAtTwoGhouls(Arrow(1), 5);
         Wait(1.5f);
         Assert.True(first.life < 50);
         Assert.Equal(50, second.life);
