@@ -228,6 +228,7 @@ public class MinimapControl : MonoBehaviour
     public void ResetTexFoW4newDungeon(Vector2Int mapRange ,Texture2D newMinimap, Texture2D newFoWTex)
     {
         //Fog Of War texture
+        rTexFoW.Release();
         rTexFoW = new RenderTexture(mapRange.x / scaleFoW, mapRange.y / scaleFoW, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default);
 
         texMinimap = newMinimap;

@@ -3538,10 +3538,8 @@ public class Player_Control : MonoBehaviour {
         if (defense.blockChance > init.blockChanceMax) { defense.blockChance = init.blockChanceMax; }
         defense.blockDelay = defEquip.blockDelay - defEquip.blockDelay * getComp(component, eCompType.blockRate) / 100; //Delay to block after last block
         if (defense.blockDelay < 0.1f) { defense.blockDelay = 0.1f; }
-        // These apply to the current values instead of resetting them, so each call shifts
-        // recovery duration and delay again.
-        defense.hitRecoveryDuration -= init.hitRecoveryDuration * getComp(component, eCompType.hitRecovery) / 100;   //Delay to take a hit after recovering the last hit
-        defense.hitRecoveryDelay += init.hitRecoveryDelay * getComp(component, eCompType.hitRecovery) / 100;   //Delay to take recover a hit after recovering the last hit
+        defense.hitRecoveryDuration = init.hitRecoveryDuration - init.hitRecoveryDuration * getComp(component, eCompType.hitRecovery) / 100;   //Delay to take a hit after recovering the last hit
+        defense.hitRecoveryDelay = init.hitRecoveryDelay + init.hitRecoveryDelay * getComp(component, eCompType.hitRecovery) / 100;   //Delay to take recover a hit after recovering the last hit
         defense.damReflectTotal = getComp(component, eCompType.tarDamRefTotal);
         defense.damReflectMelee = getComp(component, eCompType.tarDamRefMelee);
         defense.damReflectRanged = getComp(component, eCompType.tarDamRefRanged);

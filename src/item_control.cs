@@ -289,7 +289,7 @@ public class item_control : MonoBehaviour {
     }
 
     private ItemClass GetItemFromTC(TreasureClass TC, int mLvl, bool noCrap = false) {
-        BaseItemClass baseItemLvl = ScriptableObject.CreateInstance("BaseItemClass") as BaseItemClass;
+        BaseItemClass baseItemLvl = null;
 
         //Autogen?
         if (TC.autoTcType == eItemType.gold) {
@@ -407,7 +407,7 @@ public class item_control : MonoBehaviour {
     }
 
     private ItemClass GetItemStatistics(TreasureClass TC, int mLvl, bool noCrap = false) {//for Analizing-Mode only
-        BaseItemClass baseItemLvl = ScriptableObject.CreateInstance("BaseItemClass") as BaseItemClass;
+        BaseItemClass baseItemLvl = null;
 
         //Autogen?
         if (TC.autoTcType == eItemType.gold) {
@@ -833,8 +833,7 @@ public class item_control : MonoBehaviour {
                             newItem.property[newItem.property.Count - 1].description = affix[part0].prop[part1].description;
                             newItem.property[newItem.property.Count - 1].key_description = affix[part0].prop[part1].keyName;
                             newItem.property[newItem.property.Count - 1].costMultiplier = affix[part0].prop[part1].costMultiplier;
-                            // Only prefix properties store affixFrequency. Suffix properties keep
-                            // the default value, which CalculateItemCost uses in 11 - frequency.
+                            // CalculateItemCost prices each affix property by 11 - frequency.
                             newItem.property[newItem.property.Count - 1].affixFrequency = affix[part0].frequency;
                         }
                     }
@@ -871,6 +870,7 @@ public class item_control : MonoBehaviour {
                             newItem.property[newItem.property.Count - 1].description = affix[part0].prop[part1].description;
                             newItem.property[newItem.property.Count - 1].key_description = affix[part0].prop[part1].keyName;
                             newItem.property[newItem.property.Count - 1].costMultiplier = affix[part0].prop[part1].costMultiplier;
+                            newItem.property[newItem.property.Count - 1].affixFrequency = affix[part0].frequency;
                         }
                     }
                 }

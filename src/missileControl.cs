@@ -198,10 +198,9 @@ public class missileControl : MonoBehaviour
                         {
                             playerControl.SplinterDamage(missilesPlayer[i].impactEnemy);
                             ReturnFromMissilesPlayer(missilesPlayer[i]);
-                            // break ends the loop for the rest of this frame after a removal, so
-                            // older missiles earlier in the list skip their update until the next
-                            // frame.
-                            break;
+                            // The loop runs backwards, so the older missiles before this one still
+                            // move this frame.
+                            continue;
                         }
 
                         // pierceChance is a 0-1 fraction, while the other chances here are
@@ -240,14 +239,14 @@ public class missileControl : MonoBehaviour
                         else
                         { //devolver a pool
                             ReturnFromMissilesPlayer(missilesPlayer[i]);
-                            break;
+                            continue;
                         }
 
                     }
                     else
                     { //devolver a pool
                         ReturnFromMissilesPlayer(missilesPlayer[i]);
-                        break;
+                        continue;
                     }
                 }
 

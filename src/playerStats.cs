@@ -201,11 +201,11 @@ public class playerStats : MonoBehaviour {
         if (guiActive)
         {
 
-            // While the info overlay is open, a mouse release anywhere closes it, and the return
-            // stops that same click from reopening it in this frame.
+            // While the info overlay is open, the next mouse press anywhere closes it, and the
+            // return stops that same press from reopening it in this frame.
             if (infoActive)
             {
-                if (Input.GetMouseButtonUp(0))
+                if (Input.GetMouseButtonDown(0))
                 {
                     infoActive = false;
                 }

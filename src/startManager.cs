@@ -652,10 +652,10 @@ public class startManager : MonoBehaviour {
 		
 		/***** Start/DeleteMode Update *****/
 
-		//info window
+		//info window: the next press anywhere closes it
 		if (infoActive)
 		{
-			if (Input.GetMouseButtonUp(0))
+			if (Input.GetMouseButtonDown(0))
 			{
 				infoActive = false;
 			}
@@ -714,7 +714,7 @@ public class startManager : MonoBehaviour {
 		}
 		else if (!guiCheckArcadeStart && Input.GetMouseButtonDown(0))
 		{
-			if (guiStartMenuActive && rectDeleteButton.Contains(mousePosGUI()))
+			if (guiStartMenuActive && localPlayerData.Count > 0 && rectDeleteButton.Contains(mousePosGUI()))
 			{
 				//aktivate deleteMode
 				deleteModeActive = true;

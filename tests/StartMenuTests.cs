@@ -178,7 +178,7 @@ public class StartMenuTests : Game
     }
 
     [Fact]
-    public void MuteButtonPausesTheMusicAndInfoShowsWhileHeld()
+    public void MuteButtonPausesTheMusicAndInfoStaysUntilTheNextPress()
     {
         startManager menu = OpenMenu();
         AudioSource music = Get<AudioSource>(menu, "thisAudioMusic");
@@ -194,6 +194,8 @@ public class StartMenuTests : Game
         Input.ReleaseMouse();
         PlayerLoop.Frame();
         PlayerLoop.Frame();
+        Assert.True(Drawn("] texInfo"));
+        Click(1850, 60);
         Assert.False(Drawn("] texInfo"));
     }
 

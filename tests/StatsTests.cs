@@ -34,7 +34,7 @@ public class StatsTests : Game
     }
 
     [Fact]
-    public void TheStatsButtonOpensTheSheetOnScreenWithTheInventoryAndTheInfoShowsWhileHeld()
+    public void TheStatsButtonOpensTheSheetOnScreenWithTheInventoryAndTheInfoStaysUntilTheNextPress()
     {
         Player_Control player = Continue(9, 33);
         Click(statsButton);
@@ -58,6 +58,8 @@ public class StatsTests : Game
         Input.ReleaseMouse();
         PlayerLoop.Frame();
         PlayerLoop.Frame();
+        Assert.True(Drawn("texInfo"));
+        Click(infoBox);
         Assert.False(Drawn("texInfo"));
     }
 

@@ -152,6 +152,9 @@ namespace UnityEngine
         {
             Allocate(width, height);
         }
+
+        // Frees the render target on the GPU; there is none here.
+        public void Release() { }
     }
 
     public static class Graphics
