@@ -1636,9 +1636,8 @@ public class Player_Control : MonoBehaviour {
                             break;
                     }
                     DoT.RemoveAt(i);
-                    // At most one DoT entry is removed per tick. The break also skips applying the
-                    // remaining entries' damage on that tick.
-                    break;
+                    // The loop runs backwards, so the older entries before this one still tick.
+                    continue;
                 } else {
                     // Execute DoT
                     switch (DoT[i].type) {
@@ -3352,8 +3351,8 @@ public class Player_Control : MonoBehaviour {
 
 
         //Demon Attack
-        attack[(int)eAttackMode.fist].damMin = 1 * ((str * 0.75f) + getComp(component, eCompType.damageTotal) + getComp(component, eCompType.damageMelee)) / 100;
-        attack[(int)eAttackMode.fist].damMax = 2 * ((str * 0.75f) + getComp(component, eCompType.damageTotal) + getComp(component, eCompType.damageMelee)) / 100;
+        attack[(int)eAttackMode.fist].damMin = 1 * ((str * 0.75f) + getComp(component, eCompType.damageTotal) + getComp(component, eCompType.damageMelee) + 100) / 100;
+        attack[(int)eAttackMode.fist].damMax = 2 * ((str * 0.75f) + getComp(component, eCompType.damageTotal) + getComp(component, eCompType.damageMelee) + 100) / 100;
         attack[(int)eAttackMode.fist].rating = init.attackRating + dex * init.dexBonAttRating;
         attack[(int)eAttackMode.fist].rating *= (getComp(component, eCompType.attackTotal) + 100) / 100;
 

@@ -294,6 +294,25 @@ public class CombatTests : Game
         Assert.InRange(Stats.gotDamage, 2.5f, 4.5f);
         Wait(2);
         Assert.InRange(Stats.gotDamage, 6.4f, 6.9f); // 8 over 3 s, cut short after 2.55 s by poisonCure 15
+
+        // small hits that end while the poison runs take none of its ticks
+        float got = Stats.gotDamage;
+        player.GetHitByEnemy(ghoul, new List<DamageClass> { new DamageClass(eDamageType.poison, 8, 3, 0) });
+        for (int i = 0; i < 8; i++) {
+            player.GetHitByEnemy(ghoul, new List<DamageClass> { new DamageClass(eDamageType.physic, 0.01f, 0, 0) });
+            Wait(0.5f);
+        }
+        Assert.InRange(Stats.gotDamage - got, 6.4f, 7f);
+    }
+
+    [Fact]
+    public void ABareHandedPlayerPunchesAGhoulToDeath()
+    {
+        Enter();
+        Enemy_Control ghoul = Put("Ghoul", 1);
+        player.AI.autoFightModeOn = true;
+        for (int k = 0; k < 16; k++) { Wait(0.5f); System.Console.WriteLine($"PROBE {k} life {ghoul.life} state {player.AI.state} mode {player.AI.attackMode} dmg {player.attack[0].damMin}-{player.attack[0].damMax} tile {player.movement.tile} g {ghoul.movement.tile}"); }
+        Assert.False(ghoul.AI.isAlive);
     }
 
     [Fact]
