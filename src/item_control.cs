@@ -141,24 +141,24 @@ public class item_control : MonoBehaviour {
         BaseItemClass item = ScriptableObject.CreateInstance("BaseItemClass") as BaseItemClass;
 
         if (oldItem.quality == eItemQuality.unique) {
-            foreach (BaseItemClass part0 in uniqueItem) {
+            foreach (BaseItemClass candidate in uniqueItem) {
                 // Items are matched by key or by localized name. Only a version mismatch triggers
                 // a rebuild; otherwise the method returns null.
-                if (part0.keyName == oldItem.key_nameID || part0.nameID == oldItem.nameID) {
-                    if (part0.version != oldItem.version) {
+                if (candidate.keyName == oldItem.key_nameID || candidate.nameID == oldItem.nameID) {
+                    if (candidate.version != oldItem.version) {
                         update = true;
-                        item = part0;
+                        item = candidate;
                         break;
                     }
                 }
             }
         }
         else if (oldItem.quality == eItemQuality.set) {
-            foreach (BaseItemClass part0 in setItem) {
-                if (part0.keyName == oldItem.key_nameID || part0.nameID == oldItem.nameID) {
-                    if (part0.version != oldItem.version) {
+            foreach (BaseItemClass candidate in setItem) {
+                if (candidate.keyName == oldItem.key_nameID || candidate.nameID == oldItem.nameID) {
+                    if (candidate.version != oldItem.version) {
                         update = true;
-                        item = part0;
+                        item = candidate;
                         break;
                     }
                 }
@@ -198,10 +198,10 @@ public class item_control : MonoBehaviour {
     public List<ItemClass> ItemDrop(TreasureClass treasureClass, int mLvl, bool noCrap = false, bool analize = false) {
         List<ItemClass> itemList = new List<ItemClass>();
         List<TreasureClass> tcList = treasureClass.Get(treasureClass);
-        foreach (TreasureClass tcPart0 in tcList) {
+        foreach (TreasureClass tc in tcList) {
             ItemClass tmpItem = new ItemClass();
-            if (!analize) { tmpItem = GetItemFromTC(tcPart0, mLvl, noCrap); }
-            else { tmpItem = GetItemStatistics(tcPart0, mLvl, noCrap); }
+            if (!analize) { tmpItem = GetItemFromTC(tc, mLvl, noCrap); }
+            else { tmpItem = GetItemStatistics(tc, mLvl, noCrap); }
             if (tmpItem != null) { itemList.Add(tmpItem); }
         }
 
@@ -216,28 +216,28 @@ public class item_control : MonoBehaviour {
         int itemBaseIndex = -1;
 
         //find basePoint of type
-        for (int part0 = 0; part0 < baseItem.Length; part0++) {
-            if (baseItem[part0].type == eItemType.melee || baseItem[part0].type == eItemType.ranged) {
-                if (baseItem[part0].type == itemType && baseItem[part0].wType == weaponType && baseItem[part0].twoHand == twoHand) {
+        for (int i = 0; i < baseItem.Length; i++) {
+            if (baseItem[i].type == eItemType.melee || baseItem[i].type == eItemType.ranged) {
+                if (baseItem[i].type == itemType && baseItem[i].wType == weaponType && baseItem[i].twoHand == twoHand) {
                     if (itemBaseIndex >= 0) {
-                        if (baseItem[part0].qLvl <= lvl && baseItem[part0].qLvl > baseItem[itemBaseIndex].qLvl) {
-                            itemBaseIndex = part0;
+                        if (baseItem[i].qLvl <= lvl && baseItem[i].qLvl > baseItem[itemBaseIndex].qLvl) {
+                            itemBaseIndex = i;
                         }
                     }
-                    else if (baseItem[part0].qLvl <= lvl) {
-                        itemBaseIndex = part0;
+                    else if (baseItem[i].qLvl <= lvl) {
+                        itemBaseIndex = i;
                     }
                 }
             }
             else {
-                if (baseItem[part0].type == itemType) {
+                if (baseItem[i].type == itemType) {
                     if (itemBaseIndex >= 0) {
-                        if (baseItem[part0].qLvl <= lvl && baseItem[part0].qLvl > baseItem[itemBaseIndex].qLvl) {
-                            itemBaseIndex = part0;
+                        if (baseItem[i].qLvl <= lvl && baseItem[i].qLvl > baseItem[itemBaseIndex].qLvl) {
+                            itemBaseIndex = i;
                         }
                     }
-                    else if (baseItem[part0].qLvl <= lvl) {
-                        itemBaseIndex = part0;
+                    else if (baseItem[i].qLvl <= lvl) {
+                        itemBaseIndex = i;
                     }
                 }
             }
@@ -323,27 +323,26 @@ public class item_control : MonoBehaviour {
             // picked at random from the first band that holds any match, so drops favour the
             // highest available base.
             do {
-                for (int part0 = 0; part0 < baseItem.Length; part0++) {
-                    if (baseItem[part0].type == eItemType.melee || baseItem[part0].type == eItemType.ranged) {
-                        if (baseItem[part0].type == TC.autoTcType && baseItem[part0].wType == TC.weaponType && baseItem[part0].twoHand == TC.twoHand) {
+                for (int i = 0; i < baseItem.Length; i++) {
+                    if (baseItem[i].type == eItemType.melee || baseItem[i].type == eItemType.ranged) {
+                        if (baseItem[i].type == TC.autoTcType && baseItem[i].wType == TC.weaponType && baseItem[i].twoHand == TC.twoHand) {
                             //qLvl?
-                            if (baseItem[part0].qLvl <= tempItemLvl && baseItem[part0].qLvl > tempItemLvl - 3) {
-                                listItem.Add(baseItem[part0]);
+                            if (baseItem[i].qLvl <= tempItemLvl && baseItem[i].qLvl > tempItemLvl - 3) {
+                                listItem.Add(baseItem[i]);
                             }
                         }
                     }
                     else {
-                        if (baseItem[part0].type == TC.autoTcType) {
+                        if (baseItem[i].type == TC.autoTcType) {
                             //qLvl?
-                            if (baseItem[part0].qLvl <= tempItemLvl && baseItem[part0].qLvl > tempItemLvl - 3) {
-                                listItem.Add(baseItem[part0]);
+                            if (baseItem[i].qLvl <= tempItemLvl && baseItem[i].qLvl > tempItemLvl - 3) {
+                                listItem.Add(baseItem[i]);
                             }
                         }
                     }
                 }
-                // The float overload of Random.Range is inclusive at the top. The cast still gives
-                // an index below Count except in the rare case where the roll hits exactly Count.
-                if (listItem.Count > 0) { baseItemLvl = listItem[(int)UnityEngine.Random.Range(0, listItem.Count)]; break; }
+                // The int overload of Random.Range excludes the top, so the index stays below Count.
+                if (listItem.Count > 0) { baseItemLvl = listItem[UnityEngine.Random.Range(0, listItem.Count)]; break; }
                 tempItemLvl -= 3;
             }
             while (tempItemLvl > 0);
@@ -428,25 +427,25 @@ public class item_control : MonoBehaviour {
             List<BaseItemClass> listItem = new List<BaseItemClass>();
             int tempItemLvl = TC.Qlvl;
             do {
-                for (int part0 = 0; part0 < baseItem.Length; part0++) {
-                    if (baseItem[part0].type == eItemType.melee || baseItem[part0].type == eItemType.ranged) {
-                        if (baseItem[part0].type == TC.autoTcType && baseItem[part0].wType == TC.weaponType && baseItem[part0].twoHand == TC.twoHand) {
+                for (int i = 0; i < baseItem.Length; i++) {
+                    if (baseItem[i].type == eItemType.melee || baseItem[i].type == eItemType.ranged) {
+                        if (baseItem[i].type == TC.autoTcType && baseItem[i].wType == TC.weaponType && baseItem[i].twoHand == TC.twoHand) {
                             //qLvl?
-                            if (baseItem[part0].qLvl <= tempItemLvl && baseItem[part0].qLvl > tempItemLvl - 3) {
-                                listItem.Add(baseItem[part0]);
+                            if (baseItem[i].qLvl <= tempItemLvl && baseItem[i].qLvl > tempItemLvl - 3) {
+                                listItem.Add(baseItem[i]);
                             }
                         }
                     }
                     else {
-                        if (baseItem[part0].type == TC.autoTcType) {
+                        if (baseItem[i].type == TC.autoTcType) {
                             //qLvl?
-                            if (baseItem[part0].qLvl <= tempItemLvl && baseItem[part0].qLvl > tempItemLvl - 3) {
-                                listItem.Add(baseItem[part0]);
+                            if (baseItem[i].qLvl <= tempItemLvl && baseItem[i].qLvl > tempItemLvl - 3) {
+                                listItem.Add(baseItem[i]);
                             }
                         }
                     }
                 }
-                if (listItem.Count > 0) { baseItemLvl = listItem[(int)UnityEngine.Random.Range(0, listItem.Count)]; break; }
+                if (listItem.Count > 0) { baseItemLvl = listItem[UnityEngine.Random.Range(0, listItem.Count)]; break; }
                 tempItemLvl -= 3;
             }
             while (tempItemLvl > 0);
@@ -526,11 +525,11 @@ public class item_control : MonoBehaviour {
 
     BaseItemClass CheckForUnique(BaseItemClass item) {
         List<BaseItemClass> tempBaseItem = new List<BaseItemClass>();
-        for (int part0 = 0; part0 < uniqueItem.Length; part0++) {
+        for (int i = 0; i < uniqueItem.Length; i++) {
             // Any unique of the same type with qLvl at or below the base's qLvl is eligible, and
             // one is chosen uniformly.
-            if (uniqueItem[part0].qLvl <= item.qLvl && uniqueItem[part0].type == item.type) {
-                tempBaseItem.Add(uniqueItem[part0]);
+            if (uniqueItem[i].qLvl <= item.qLvl && uniqueItem[i].type == item.type) {
+                tempBaseItem.Add(uniqueItem[i]);
             }
         }
         if (tempBaseItem.Count > 0) { return tempBaseItem[UnityEngine.Random.Range(0, tempBaseItem.Count)]; }
@@ -540,9 +539,9 @@ public class item_control : MonoBehaviour {
 
     BaseItemClass CheckForSetItem(BaseItemClass item) {
         List<BaseItemClass> tempBaseItem = new List<BaseItemClass>();
-        for (int part0 = 0; part0 < setItem.Length; part0++) {
-            if (setItem[part0].qLvl <= item.qLvl && setItem[part0].type == item.type) {
-                tempBaseItem.Add(setItem[part0]);
+        for (int i = 0; i < setItem.Length; i++) {
+            if (setItem[i].qLvl <= item.qLvl && setItem[i].type == item.type) {
+                tempBaseItem.Add(setItem[i]);
             }
         }
         if (tempBaseItem.Count > 0) { return tempBaseItem[UnityEngine.Random.Range(0, tempBaseItem.Count)]; }
@@ -661,16 +660,16 @@ public class item_control : MonoBehaviour {
 
     ItemClass SetBaseQualityValues (int mLvl, ItemClass newItem) {
         newItem.quality = eItemQuality.lowQ;
-        // itemRatio entries 4 and 5 cover the base-quality tiers. After part0++ the result is enum
+        // itemRatio entries 4 and 5 cover the base-quality tiers. After i++ the result is enum
         // 5 or 6, so it depends on the highQ and normalQ positions in eItemQuality. If neither
         // roll succeeds, the item stays lowQ.
-        for (int part0 = 4; part0 < 6; part0++) {
+        for (int i = 4; i < 6; i++) {
             // This mirrors RollItemQualityFromTC but has no magic-find term and no TC chance
             // reduction.
-            float randMax = (itemRatio[part0].quality - (mLvl - newItem.qLvl) / itemRatio[part0].divisor) * 128;
-            if (randMax < itemRatio[part0].min) { randMax = itemRatio[part0].min; }
+            float randMax = (itemRatio[i].quality - (mLvl - newItem.qLvl) / itemRatio[i].divisor) * 128;
+            if (randMax < itemRatio[i].min) { randMax = itemRatio[i].min; }
             float randVal = UnityEngine.Random.Range(0.0f, randMax);
-            if (randVal < 128) { part0++; newItem.quality = (eItemQuality)part0; break; }
+            if (randVal < 128) { i++; newItem.quality = (eItemQuality)i; break; }
         }
         return newItem;
     }
@@ -819,22 +818,22 @@ public class item_control : MonoBehaviour {
                     // and its name is shown.
                     newItem.strPrefix = affix[affix.Count - 1].nameID;  //highest Lvl first
                     newItem.key_prefix = affix[affix.Count - 1].keyName;
-                    for (int part0 = 0; part0 < affix.Count; part0++) {
-                        if (affix[part0].reqLvl > newItem.reqLevel) { newItem.reqLevel = affix[part0].reqLvl; }
-                        for (int part1 = 0; part1 < affix[part0].prop.Length; part1++) {
+                    for (int i = 0; i < affix.Count; i++) {
+                        if (affix[i].reqLvl > newItem.reqLevel) { newItem.reqLevel = affix[i].reqLvl; }
+                        for (int j = 0; j < affix[i].prop.Length; j++) {
                             newItem.property.Add(new PropertyClassNew());
                             // The integer Random.Range excludes the maximum, so +1 makes the affix
                             // max reachable.
-                            newItem.property[newItem.property.Count - 1].value = UnityEngine.Random.Range(affix[part0].min[part1], affix[part0].max[part1] + 1);
-                            newItem.property[newItem.property.Count - 1].modType = affix[part0].prop[part1].modType;
-                            newItem.property[newItem.property.Count - 1].itemComponent = affix[part0].prop[part1].itemComponent;
-                            newItem.property[newItem.property.Count - 1].totalComponent = affix[part0].prop[part1].totalComponent;
-                            newItem.property[newItem.property.Count - 1].execMode = affix[part0].prop[part1].execMode;
-                            newItem.property[newItem.property.Count - 1].description = affix[part0].prop[part1].description;
-                            newItem.property[newItem.property.Count - 1].key_description = affix[part0].prop[part1].keyName;
-                            newItem.property[newItem.property.Count - 1].costMultiplier = affix[part0].prop[part1].costMultiplier;
+                            newItem.property[newItem.property.Count - 1].value = UnityEngine.Random.Range(affix[i].min[j], affix[i].max[j] + 1);
+                            newItem.property[newItem.property.Count - 1].modType = affix[i].prop[j].modType;
+                            newItem.property[newItem.property.Count - 1].itemComponent = affix[i].prop[j].itemComponent;
+                            newItem.property[newItem.property.Count - 1].totalComponent = affix[i].prop[j].totalComponent;
+                            newItem.property[newItem.property.Count - 1].execMode = affix[i].prop[j].execMode;
+                            newItem.property[newItem.property.Count - 1].description = affix[i].prop[j].description;
+                            newItem.property[newItem.property.Count - 1].key_description = affix[i].prop[j].keyName;
+                            newItem.property[newItem.property.Count - 1].costMultiplier = affix[i].prop[j].costMultiplier;
                             // CalculateItemCost prices each affix property by 11 - frequency.
-                            newItem.property[newItem.property.Count - 1].affixFrequency = affix[part0].frequency;
+                            newItem.property[newItem.property.Count - 1].affixFrequency = affix[i].frequency;
                         }
                     }
                 }
@@ -858,19 +857,19 @@ public class item_control : MonoBehaviour {
                     }
                     else { newItem.strSuffix = temp; newItem.key_suffix = tempKey; }
 
-                    for (int part0 = 0; part0 < affix.Count; part0++) {
-                        if (affix[part0].reqLvl > newItem.reqLevel) { newItem.reqLevel = affix[part0].reqLvl; }
-                        for (int part1 = 0; part1 < affix[part0].prop.Length; part1++) {
+                    for (int i = 0; i < affix.Count; i++) {
+                        if (affix[i].reqLvl > newItem.reqLevel) { newItem.reqLevel = affix[i].reqLvl; }
+                        for (int j = 0; j < affix[i].prop.Length; j++) {
                             newItem.property.Add(new PropertyClassNew());
-                            newItem.property[newItem.property.Count - 1].value = UnityEngine.Random.Range(affix[part0].min[part1], affix[part0].max[part1] + 1);
-                            newItem.property[newItem.property.Count - 1].modType = affix[part0].prop[part1].modType;
-                            newItem.property[newItem.property.Count - 1].itemComponent = affix[part0].prop[part1].itemComponent;
-                            newItem.property[newItem.property.Count - 1].totalComponent = affix[part0].prop[part1].totalComponent;
-                            newItem.property[newItem.property.Count - 1].execMode = affix[part0].prop[part1].execMode;
-                            newItem.property[newItem.property.Count - 1].description = affix[part0].prop[part1].description;
-                            newItem.property[newItem.property.Count - 1].key_description = affix[part0].prop[part1].keyName;
-                            newItem.property[newItem.property.Count - 1].costMultiplier = affix[part0].prop[part1].costMultiplier;
-                            newItem.property[newItem.property.Count - 1].affixFrequency = affix[part0].frequency;
+                            newItem.property[newItem.property.Count - 1].value = UnityEngine.Random.Range(affix[i].min[j], affix[i].max[j] + 1);
+                            newItem.property[newItem.property.Count - 1].modType = affix[i].prop[j].modType;
+                            newItem.property[newItem.property.Count - 1].itemComponent = affix[i].prop[j].itemComponent;
+                            newItem.property[newItem.property.Count - 1].totalComponent = affix[i].prop[j].totalComponent;
+                            newItem.property[newItem.property.Count - 1].execMode = affix[i].prop[j].execMode;
+                            newItem.property[newItem.property.Count - 1].description = affix[i].prop[j].description;
+                            newItem.property[newItem.property.Count - 1].key_description = affix[i].prop[j].keyName;
+                            newItem.property[newItem.property.Count - 1].costMultiplier = affix[i].prop[j].costMultiplier;
+                            newItem.property[newItem.property.Count - 1].affixFrequency = affix[i].frequency;
                         }
                     }
                 }
@@ -881,8 +880,8 @@ public class item_control : MonoBehaviour {
 
     public int CountItemInList(ItemClass newItem, List<ItemClass> itemList) {
         int count = 0;
-        foreach (ItemClass part0 in itemList) {
-            if (part0.type == newItem.type && part0.wType == newItem.wType && part0.qLvl == newItem.qLvl && part0.quality == newItem.quality && part0.twoHand == newItem.twoHand) { count++; }
+        foreach (ItemClass item in itemList) {
+            if (item.type == newItem.type && item.wType == newItem.wType && item.qLvl == newItem.qLvl && item.quality == newItem.quality && item.twoHand == newItem.twoHand) { count++; }
         }
         return count;
     }
@@ -919,11 +918,11 @@ public class item_control : MonoBehaviour {
         //Property
         if (newItem.property.Count > 0) {
             float tempCost = 0;
-            for (int part0 = 0; part0 < newItem.property.Count; part0++) {
+            for (int i = 0; i < newItem.property.Count; i++) {
                 // Rarer affixes, with lower frequency, cost more. Example: frequency 1 with
                 // multiplier 2 and propertyBaseCost 5 gives 10*2*5 = 100.
-                tempCost += (11 - newItem.property[part0].affixFrequency) * newItem.property[part0].costMultiplier * propertyBaseCost;
-                if (newItem.property[part0].value < 0) { isMinus = true; }
+                tempCost += (11 - newItem.property[i].affixFrequency) * newItem.property[i].costMultiplier * propertyBaseCost;
+                if (newItem.property[i].value < 0) { isMinus = true; }
             }
             valSell += tempCost;
             // The gambler value counts the property cost twice on top of the base.
@@ -950,15 +949,15 @@ public class item_control : MonoBehaviour {
         //own property
 
         if (newItem.property.Count > 0) {
-            for (int part0 = 0; part0 < newItem.property.Count; part0++) {
-                if (newItem.property[part0].execMode == ePropExecMode.onItem) {
-                    if (newItem.property[part0].modType == ePropModType.assign) {
-                        for (int part1 = 0; part1 < newItem.property[part0].itemComponent.Count; part1++) {
-                            SetComp(newItem.component, newItem.property[part0].itemComponent[part1], newItem.property[part0].value);
+            for (int i = 0; i < newItem.property.Count; i++) {
+                if (newItem.property[i].execMode == ePropExecMode.onItem) {
+                    if (newItem.property[i].modType == ePropModType.assign) {
+                        for (int j = 0; j < newItem.property[i].itemComponent.Count; j++) {
+                            SetComp(newItem.component, newItem.property[i].itemComponent[j], newItem.property[i].value);
                         }
                     }
-                    else if (newItem.property[part0].modType == ePropModType.add) {
-                        AddProp(newItem.component, newItem.property[part0]);
+                    else if (newItem.property[i].modType == ePropModType.add) {
+                        AddProp(newItem.component, newItem.property[i]);
                     }
                 }
             }
@@ -1075,42 +1074,42 @@ public class item_control : MonoBehaviour {
 
         // quantity = amount of affix we want to get (prefix's or suffix's)
         // make a temp. list of affixes we could use that meet the level criteria
-        for (int part1 = 0; part1 < quantity; part1++) {
+        for (int i = 0; i < quantity; i++) {
             List<AffixClass> metaAffixList = new List<AffixClass>();
             int metaAffixQuantity = 0;
-            foreach (AffixClass part0 in tempAffixList) {
+            foreach (AffixClass affix in tempAffixList) {
                 bool valid = false;
                 // An affix with an empty incItem list never qualifies.
-                if (part0.incItem.Length > 0) {
-                    for (int part2 = 0; part2 < part0.incItem.Length; part2++) {
-                        if (newItem.type == part0.incItem[part2]) { valid = true; }
+                if (affix.incItem.Length > 0) {
+                    for (int j = 0; j < affix.incItem.Length; j++) {
+                        if (newItem.type == affix.incItem[j]) { valid = true; }
                     }
                 }
-                if (valid && part0.excWeapon.Length > 0) {
-                    for (int part2 = 0; part2 < part0.excWeapon.Length; part2++) {
-                        if (newItem.wType == part0.excWeapon[part2]) { valid = false; }
+                if (valid && affix.excWeapon.Length > 0) {
+                    for (int j = 0; j < affix.excWeapon.Length; j++) {
+                        if (newItem.wType == affix.excWeapon[j]) { valid = false; }
                     }
                 }
-                if (part0.excHandType != eHandType.all) {
-                    if (part0.excHandType == eHandType.oneHand && !newItem.twoHand) { valid = false; }
-                    else if (part0.excHandType == eHandType.twoHand && newItem.twoHand) { valid = false; }
+                if (affix.excHandType != eHandType.all) {
+                    if (affix.excHandType == eHandType.oneHand && !newItem.twoHand) { valid = false; }
+                    else if (affix.excHandType == eHandType.twoHand && newItem.twoHand) { valid = false; }
                 }
-                if (part0.incWeightClass != eWeightClass.all) {
-                    if (part0.incWeightClass == eWeightClass.strength && newItem.weight != eWeightClass.strength) { valid = false; }
-                    else if (part0.incWeightClass == eWeightClass.dexterity && newItem.weight != eWeightClass.dexterity) { valid = false; }
-                    else if (part0.incWeightClass == eWeightClass.mix && newItem.weight != eWeightClass.mix) { valid = false; }
+                if (affix.incWeightClass != eWeightClass.all) {
+                    if (affix.incWeightClass == eWeightClass.strength && newItem.weight != eWeightClass.strength) { valid = false; }
+                    else if (affix.incWeightClass == eWeightClass.dexterity && newItem.weight != eWeightClass.dexterity) { valid = false; }
+                    else if (affix.incWeightClass == eWeightClass.mix && newItem.weight != eWeightClass.mix) { valid = false; }
                 }
-                if (part0.maxLvl > 0) {//maxLvl == 0 means infinite
-                    if (newItem.qLvl > part0.maxLvl) { valid = false; }
+                if (affix.maxLvl > 0) {//maxLvl == 0 means infinite
+                    if (newItem.qLvl > affix.maxLvl) { valid = false; }
                 }
                 // noCrap filters out affixes whose first minimum is negative.
-                if (noCrap && part0.min[0] < 0) { valid = false; }
+                if (noCrap && affix.min[0] < 0) { valid = false; }
                 //even with valid include/exclude, can't go beyond this item's level
 
 
-                if (valid && part0.lvl <= finLvl) {
-                    metaAffixList.Add(part0);
-                    metaAffixQuantity += part0.frequency;
+                if (valid && affix.lvl <= finLvl) {
+                    metaAffixList.Add(affix);
+                    metaAffixQuantity += affix.frequency;
                 }
             }
             // now randomly grab X affixes from the temp. list
@@ -1120,20 +1119,20 @@ public class item_control : MonoBehaviour {
                 // inclusive, a roll landing exactly on a boundary goes to the earlier affix.
                 int rand = (int)(UnityEngine.Random.value * metaAffixQuantity);
                 int accum = 0;
-                for (int part2 = 0; part2 < metaAffixList.Count; part2++) {
-                    if (rand <= metaAffixList[part2].frequency + accum && rand >= accum) {
-                        affixList.Add(metaAffixList[part2]);
+                for (int j = 0; j < metaAffixList.Count; j++) {
+                    if (rand <= metaAffixList[j].frequency + accum && rand >= accum) {
+                        affixList.Add(metaAffixList[j]);
                         // make sure we don't use this affix group again on this item
-                        for (int part3 = tempAffixList.Count - 1; part3 >= 0; part3--) {
-                            if (tempAffixList[part3].group == metaAffixList[part2].group ||
-                                tempAffixList[part3].group == metaAffixList[part2].group2 ||
-                                tempAffixList[part3].group2 == metaAffixList[part2].group ||
-                                tempAffixList[part3].group2 == metaAffixList[part2].group2)
-                                tempAffixList.RemoveAt(part3);
+                        for (int k = tempAffixList.Count - 1; k >= 0; k--) {
+                            if (tempAffixList[k].group == metaAffixList[j].group ||
+                                tempAffixList[k].group == metaAffixList[j].group2 ||
+                                tempAffixList[k].group2 == metaAffixList[j].group ||
+                                tempAffixList[k].group2 == metaAffixList[j].group2)
+                                tempAffixList.RemoveAt(k);
                         }
                         break;
                     }
-                    else { accum += metaAffixList[part2].frequency; }
+                    else { accum += metaAffixList[j].frequency; }
                 }
             }
         }
@@ -1147,7 +1146,7 @@ public class item_control : MonoBehaviour {
     bool UniqueItemAlreadyDroped(string newName) {
         // A name not yet seen is recorded here, so calling this claims the unique whether or not
         // the caller then uses it.
-        foreach (string part0 in foundUniqueItems) { if (part0 == newName) return true; }
+        foreach (string foundName in foundUniqueItems) { if (foundName == newName) return true; }
         foundUniqueItems.Add(newName);
         return false;
     }
@@ -1159,41 +1158,41 @@ public class item_control : MonoBehaviour {
                 if (item.quality == eItemQuality.unique) { foundUniqueItems.Add(item.key_nameID); }
             }
         }
-        for (int part0 = 0; part0 < playerBag.bag.Count; part0++) {
-            for (int part1 = 0; part1 < playerBag.bag[part0].Length; part1++) {
-                if (playerBag.bag[part0][part1] != null && playerBag.bag[part0][part1].quality == eItemQuality.unique) {
-                    if (playerBag.bag[part0][part1].invBig) {
+        for (int i = 0; i < playerBag.bag.Count; i++) {
+            for (int j = 0; j < playerBag.bag[i].Length; j++) {
+                if (playerBag.bag[i][j] != null && playerBag.bag[i][j].quality == eItemQuality.unique) {
+                    if (playerBag.bag[i][j].invBig) {
                         // A large item fills its own cell and the cell five slots below. It is
                         // counted only at its top cell, where the cell below holds the same
                         // reference, so it is counted once. The bag is 5 columns wide, and the
-                        // bound of 10 keeps part1 + 5 within 15 cells.
-                        if (part1 < 10) {
-                            if (playerBag.bag[part0][part1 + 5] == playerBag.bag[part0][part1]) { foundUniqueItems.Add(playerBag.bag[part0][part1].key_nameID); }
+                        // bound of 10 keeps j + 5 within 15 cells.
+                        if (j < 10) {
+                            if (playerBag.bag[i][j + 5] == playerBag.bag[i][j]) { foundUniqueItems.Add(playerBag.bag[i][j].key_nameID); }
                         }
                     }
-                    else { foundUniqueItems.Add(playerBag.bag[part0][part1].key_nameID); }
+                    else { foundUniqueItems.Add(playerBag.bag[i][j].key_nameID); }
                 }
             }
         }
 
         GUI_stash stash = InstanceFinder.Find<GUI_stash>();
-        for (int part0 = 0; part0 < stash.bag.Length; part0++) {
-            for (int part1 = 0; part1 < stash.bag[part0].Length; part1++) {
-                if (stash.bag[part0][part1] != null && stash.bag[part0][part1].quality == eItemQuality.unique) {
-                    if (stash.bag[part0][part1].invBig) {
-                        // The stash uses the same 5-wide layout with 30 cells, so part1 + 5 stays
+        for (int i = 0; i < stash.bag.Length; i++) {
+            for (int j = 0; j < stash.bag[i].Length; j++) {
+                if (stash.bag[i][j] != null && stash.bag[i][j].quality == eItemQuality.unique) {
+                    if (stash.bag[i][j].invBig) {
+                        // The stash uses the same 5-wide layout with 30 cells, so j + 5 stays
                         // below 30.
-                        if (part1 < 25) {
-                            if (stash.bag[part0][part1 + 5] == stash.bag[part0][part1]) { foundUniqueItems.Add(stash.bag[part0][part1].key_nameID); }
+                        if (j < 25) {
+                            if (stash.bag[i][j + 5] == stash.bag[i][j]) { foundUniqueItems.Add(stash.bag[i][j].key_nameID); }
                         }
                     }
-                    else { foundUniqueItems.Add(stash.bag[part0][part1].key_nameID); }
+                    else { foundUniqueItems.Add(stash.bag[i][j].key_nameID); }
                 }
             }
         }
     }
     bool SetItemAlreadyDroped(string newName) {
-        foreach (string part0 in foundSetItems) { if (part0 == newName) return true; }
+        foreach (string foundName in foundSetItems) { if (foundName == newName) return true; }
         foundSetItems.Add(newName);
         return false;
     }
@@ -1205,39 +1204,39 @@ public class item_control : MonoBehaviour {
                 if (item.quality == eItemQuality.set) { foundSetItems.Add(item.key_nameID); }
             }
         }
-        for (int part0 = 0; part0 < playerBag.bag.Count; part0++) {
-            for (int part1 = 0; part1 < playerBag.bag[part0].Length; part1++) {
-                if (playerBag.bag[part0][part1] != null && playerBag.bag[part0][part1].quality == eItemQuality.set) {
-                    if (playerBag.bag[part0][part1].invBig) {
-                        if (part1 < 10) {
-                            if (playerBag.bag[part0][part1 + 5] == playerBag.bag[part0][part1]) { foundSetItems.Add(playerBag.bag[part0][part1].key_nameID); }
+        for (int i = 0; i < playerBag.bag.Count; i++) {
+            for (int j = 0; j < playerBag.bag[i].Length; j++) {
+                if (playerBag.bag[i][j] != null && playerBag.bag[i][j].quality == eItemQuality.set) {
+                    if (playerBag.bag[i][j].invBig) {
+                        if (j < 10) {
+                            if (playerBag.bag[i][j + 5] == playerBag.bag[i][j]) { foundSetItems.Add(playerBag.bag[i][j].key_nameID); }
                         }
                     }
-                    else { foundSetItems.Add(playerBag.bag[part0][part1].key_nameID); }
+                    else { foundSetItems.Add(playerBag.bag[i][j].key_nameID); }
                 }
             }
         }
 
         GUI_stash stash = InstanceFinder.Find<GUI_stash>();
-        for (int part0 = 0; part0 < stash.bag.Length; part0++) {
-            for (int part1 = 0; part1 < stash.bag[part0].Length; part1++) {
-                if (stash.bag[part0][part1] != null && stash.bag[part0][part1].quality == eItemQuality.set) {
-                    if (stash.bag[part0][part1].invBig) {
-                        if (part1 < 25) {
-                            if (stash.bag[part0][part1 + 5] == stash.bag[part0][part1]) { foundSetItems.Add(stash.bag[part0][part1].key_nameID); }
+        for (int i = 0; i < stash.bag.Length; i++) {
+            for (int j = 0; j < stash.bag[i].Length; j++) {
+                if (stash.bag[i][j] != null && stash.bag[i][j].quality == eItemQuality.set) {
+                    if (stash.bag[i][j].invBig) {
+                        if (j < 25) {
+                            if (stash.bag[i][j + 5] == stash.bag[i][j]) { foundSetItems.Add(stash.bag[i][j].key_nameID); }
                         }
                     }
-                    else { foundSetItems.Add(stash.bag[part0][part1].key_nameID); }
+                    else { foundSetItems.Add(stash.bag[i][j].key_nameID); }
                 }
             }
         }
     }
 
-    private void SortAffixFrequency(List<AffixClass> itemList) {
+    private void SortAffixFrequency(List<AffixClass> affixList) {
         //sort an existing List of Item references
         Comparison<AffixClass> c = new Comparison<AffixClass>(AffixClass.CompareAffixFrequency);
         //tell the list to sort itself up using this comparison delegate
-        itemList.Sort(c);
+        affixList.Sort(c);
     }
 
     private void SortAffixLvl(List<AffixClass> affixList) {
@@ -1248,8 +1247,8 @@ public class item_control : MonoBehaviour {
     }
 
     int GetComp(List<ItemComponent> comp, eItemCompType type) {
-        for (int part0 = 0; part0 < comp.Count; part0++) {
-            if (comp[part0].type == type) { return comp[part0].value; }
+        for (int i = 0; i < comp.Count; i++) {
+            if (comp[i].type == type) { return comp[i].value; }
         }
         Debug.Log("component not found: " + type.ToString());
         // -666 marks a missing component. Callers add it directly to stats without checking.
@@ -1257,17 +1256,17 @@ public class item_control : MonoBehaviour {
     }
 
     void SetComp(List<ItemComponent> comp, eItemCompType type, int value) {
-        for (int part0 = 0; part0 < comp.Count; part0++) {
-            if (comp[part0].type == type) { comp[part0].value = value; return; }
+        for (int i = 0; i < comp.Count; i++) {
+            if (comp[i].type == type) { comp[i].value = value; return; }
         }
     }
 
     void AddProp(List<ItemComponent> comp, PropertyClassNew prop) {
-        for (int part0 = 0; part0 < comp.Count; part0++) {
-            for (int part1 = 0; part1 < prop.itemComponent.Count; part1++) {
+        for (int i = 0; i < comp.Count; i++) {
+            for (int j = 0; j < prop.itemComponent.Count; j++) {
                 // The value is added only to the first component that matches any listed type,
                 // then the method returns.
-                if (comp[part0].type == prop.itemComponent[part1]) { comp[part0].value += prop.value; return; }
+                if (comp[i].type == prop.itemComponent[j]) { comp[i].value += prop.value; return; }
             }
         }
     }

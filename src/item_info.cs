@@ -68,15 +68,15 @@ public class item_info : MonoBehaviour {
 		keyword = new Key();
 		// Enum values are assumed to be 0..Count-1 with no gaps, because they are cast back from
 		// the loop index.
-		int weaponTypeCount = System.Enum.GetNames(typeof(eItemType)).Length;
-		keyword.itemType = new string[weaponTypeCount];
-		for (int i = 0; i < weaponTypeCount; i++) {
+		int itemTypeCount = System.Enum.GetNames(typeof(eItemType)).Length;
+		keyword.itemType = new string[itemTypeCount];
+		for (int i = 0; i < itemTypeCount; i++) {
             keyword.itemType[i] = Localization.Translate("enum.itemType." + ((eItemType)i).ToString());
 		}
 		
-		int writWeaponTypeCount = System.Enum.GetNames(typeof(eWeaponType)).Length;
-		keyword.weaponType = new string[writWeaponTypeCount];
-		for (int i = 0; i < writWeaponTypeCount; i++) {
+		int weaponTypeCount = System.Enum.GetNames(typeof(eWeaponType)).Length;
+		keyword.weaponType = new string[weaponTypeCount];
+		for (int i = 0; i < weaponTypeCount; i++) {
 		    keyword.weaponType[i] = Localization.Translate("enum.weaponType." + ((eWeaponType)i).ToString());
 		}
 		
@@ -288,8 +288,8 @@ public class item_info : MonoBehaviour {
 	/// arrows are measured against its counterpart.
 	/// </summary>
 	private void CreateItemInfo() {
-        float otherDamPois = 0;
-        float othOtherDamPois = 0;
+        float itemDamPois = 0;
+        float nextDamPois = 0;
         float itemMaxDam = 0;
         float itemMinDam = 0;
         float nextMaxDam = 0;
@@ -395,11 +395,11 @@ public class item_info : MonoBehaviour {
 
                         // Poison damage is divided by 6 both for DPS and for choosing the damage
                         // color, so it is compared on the same footing as per-hit fire and ice.
-                        otherDamPois = infoItem[i].poisonDamage / 6f;
+                        itemDamPois = infoItem[i].poisonDamage / 6f;
                         if(compare) {
                             nextMinDam = infoItem[otherIndex].damMin + infoItem[otherIndex].fireDamage + infoItem[otherIndex].iceDamage;
                             nextMaxDam = infoItem[otherIndex].damMax + infoItem[otherIndex].fireDamage + infoItem[otherIndex].iceDamage;
-                            othOtherDamPois = infoItem[otherIndex].poisonDamage / 6f;
+                            nextDamPois = infoItem[otherIndex].poisonDamage / 6f;
                         }
                         
 						// The damage color goes to the largest elemental part. Ties fall through
@@ -419,15 +419,15 @@ public class item_info : MonoBehaviour {
                         // attSpeed acts as seconds per attack. Example: damage 10–20 at attSpeed
                         // 0.5 with no poison shows 20–40 per second. An attSpeed of 0 would divide
                         // by zero.
-                        details[i].Add(string.Format(AddStringColor(keyword.damagePerSecond, colorAttribute), (itemMinDam / infoItem[i].attSpeed) + otherDamPois, (itemMaxDam / infoItem[i].attSpeed) + otherDamPois));
+                        details[i].Add(string.Format(AddStringColor(keyword.damagePerSecond, colorAttribute), (itemMinDam / infoItem[i].attSpeed) + itemDamPois, (itemMaxDam / infoItem[i].attSpeed) + itemDamPois));
                         // Arrows show only when both items share a type. Equal values get no
                         // arrow.
                         if(compare && (infoItem[i].type == infoItem[otherIndex].type)) {
                             // DPS is compared by average damage. Example: (10+20)/2 / 0.5 = 30.
-                            if (((itemMinDam + itemMaxDam) / 2f) / infoItem[i].attSpeed + otherDamPois > ((nextMinDam + nextMaxDam) / 2f) / infoItem[otherIndex].attSpeed + othOtherDamPois) {
+                            if (((itemMinDam + itemMaxDam) / 2f) / infoItem[i].attSpeed + itemDamPois > ((nextMinDam + nextMaxDam) / 2f) / infoItem[otherIndex].attSpeed + nextDamPois) {
                                 details[i][details[i].Count - 1] += " <color=green>▲</color>";
                             }
-                            else if (((itemMinDam + itemMaxDam) / 2f) / infoItem[i].attSpeed + otherDamPois < ((nextMinDam + nextMaxDam) / 2f) / infoItem[otherIndex].attSpeed + othOtherDamPois) {
+                            else if (((itemMinDam + itemMaxDam) / 2f) / infoItem[i].attSpeed + itemDamPois < ((nextMinDam + nextMaxDam) / 2f) / infoItem[otherIndex].attSpeed + nextDamPois) {
                                 details[i][details[i].Count - 1] += " <color=red>▼</color>";
                             }
                         }
@@ -607,10 +607,10 @@ public class item_info : MonoBehaviour {
 								string colString;
 								// text colors for gear damage affixes
 								if (infoItem[i].property[j].execMode == ePropExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_damFire) {
-									colString = string.Format(AddStringColor("{0}", colorDamageType[1]), infoItem[i].property[j].description);
+									colString = string.Format(AddStringColor("{0}", colorDamageType[(int)eDamageType.fire]), infoItem[i].property[j].description);
 								}
 								else if (infoItem[i].property[j].execMode == ePropExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_DamPoison) {
-									colString = string.Format(AddStringColor("{0}", colorDamageType[2]), infoItem[i].property[j].description);
+									colString = string.Format(AddStringColor("{0}", colorDamageType[(int)eDamageType.poison]), infoItem[i].property[j].description);
 								}
 								else if (infoItem[i].property[j].execMode == ePropExecMode.onItem && infoItem[i].property[j].itemComponent[0] == eItemCompType.Item_damIce) {
 									colString = string.Format(AddStringColor("{0}", colorDamageType[(int)eDamageType.ice]), infoItem[i].property[j].description);
@@ -646,21 +646,21 @@ public class item_info : MonoBehaviour {
 								Debug.Log("Cannot find SetData for " + infoItem[i].nameID + "(" + infoItem[i].setData.setName + ")");
 							}
 							else {
-								int ar = setBonus.setItemID.Count;
+								int wornCount = setBonus.setItemID.Count;
 								// Bonus rows are shown only when two or more set items are worn.
 								// One bonus is shown per worn item, indexed from 0, so bonusProp
 								// must have at least as many entries as wearable pieces.
-								if(ar > 1) {
+								if(wornCount > 1) {
 									string sBonus = string.Empty;
 
-									for(int j = 0; j < ar; j++) {
+									for(int j = 0; j < wornCount; j++) {
 										sBonus = string.Format(AddStringColor("{0}", colorSet), setBonus.set.bonusProp[j].property.description);
 										details[i].Add(string.Format(sBonus, setBonus.set.bonusProp[j].value));
 									}
 
 									// With the full set worn, the last bonusProp entry is added as
 									// well.
-									if(ar == setBonus.set.items.Count) {
+									if(wornCount == setBonus.set.items.Count) {
 										sBonus = string.Format(AddStringColor("{0}", colorSet), setBonus.set.bonusProp[(setBonus.set.bonusProp.Count-1)].property.description);
 										details[i].Add(string.Format(sBonus, setBonus.set.bonusProp[(setBonus.set.bonusProp.Count-1)].value));
 									}
