@@ -498,7 +498,7 @@ public class startManager : MonoBehaviour {
 				// but only while the limit is still Atrium. Purgatory unlocks Inferno.
 				if (playerData.stageIndex == 11)
 				{
-					if((int)playerData.difficulty == (int)eGameDifficulty.Atrium && (int)gameSettings.difficultyLimit == (int)eGameDifficulty.Atrium)
+					if(playerData.difficulty == eGameDifficulty.Atrium && gameSettings.difficultyLimit == eGameDifficulty.Atrium)
 					{
 						saveGameSettings = true;
 						gameSettings.difficultyLimit = eGameDifficulty.Purgatory;
@@ -1492,8 +1492,8 @@ public class startManager : MonoBehaviour {
 						string eventName = "continueGame";
 						Dictionary<string, object> parameters = new Dictionary<string, object>();
 						parameters.Add("difficulty", localPlayerData[selectionIndexArcade].difficulty);
-						parameters.Add("level", (int)localPlayerData[selectionIndexArcade].player_lvl);
-						parameters.Add("stage", (int)localPlayerData[selectionIndexArcade].stageIndex + 1);
+						parameters.Add("level", localPlayerData[selectionIndexArcade].player_lvl);
+						parameters.Add("stage", localPlayerData[selectionIndexArcade].stageIndex + 1);
 						parameters.Add("savedGames", localPlayerData.Count);
 						parameters.Add("firstSession", firstSession);
 						Analytics.CustomEvent(eventName, parameters);
