@@ -120,11 +120,11 @@ public class Grenade_Control : MonoBehaviour {
 
                             List<Enemy_Control> enemyTargets = new List<Enemy_Control>();
                             // Only list 0 of spawnControl.enemies is tested for the blast radius.
-                            for (int q = 0; q < spawnControl.enemies[0].Count; q++) {     // ONLY STANDARD ENEMIES
+                            for (int q = 0; q < spawnControl.enemies[(int)eCompareType.enemy].Count; q++) {     // ONLY STANDARD ENEMIES
                                 // Blast radius uses full 3D distance, with rangeInt as the bound;
                                 // a range of 0 hits nothing.
-                                if (Vector3.Distance(spawnControl.enemies[0][q].transform.position, explodePos) < rangeInt) {
-                                    enemyTargets.Add(spawnControl.enemies[0][q]);
+                                if (Vector3.Distance(spawnControl.enemies[(int)eCompareType.enemy][q].transform.position, explodePos) < rangeInt) {
+                                    enemyTargets.Add(spawnControl.enemies[(int)eCompareType.enemy][q]);
                                 }
                             }
 

@@ -13,7 +13,7 @@ public class MinimapControl : MonoBehaviour
     public  Texture2D  FoWShape;
     public  Material   blitMat;
     private Material   minimapMat;
-    public  float      minimapScale = (float)300;
+    public  float      minimapScale = 300f;
     public  Texture2D  texMinimap;
     public  Texture2D  texMinimapHUB;
     public  Texture2D  texMinimapHUBArcade;

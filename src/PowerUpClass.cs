@@ -12,10 +12,10 @@ public class PowerUpClass
         public eCompType type;
         public float     value;
 
-        public structComponent(eCompType p1, float p2)
+        public structComponent(eCompType compType, float compValue)
         {
-            type = p1;
-            value = p2;
+            type = compType;
+            value = compValue;
         }
     }
 

@@ -194,7 +194,7 @@ public class missileControl : MonoBehaviour
                         playerControl.HitEnemy(missilesPlayer[i].impactEnemy, missilesPlayer[i].userAttack);
                         // Splinter chance always comes from the player's attack slot 2, whatever
                         // attack fired this missile.
-                        if (UnityEngine.Random.value < playerControl.attack[2].splinterChance / 100f)
+                        if (UnityEngine.Random.value < playerControl.attack[(int)eAttackMode.ranged].splinterChance / 100f)
                         {
                             playerControl.SplinterDamage(missilesPlayer[i].impactEnemy);
                             ReturnFromMissilesPlayer(missilesPlayer[i]);

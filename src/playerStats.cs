@@ -241,9 +241,9 @@ public class playerStats : MonoBehaviour {
 		if (guiActive) {
 			GUI.skin = guiSkinIblis;
 			GUI.depth = 5;
-			// Opening the stats sheet also opens the inventory when guiInfo[1] is off, so the two
+			// Opening the stats sheet also opens the inventory when the inventory is off, so the two
 			// panels show together.
-			if (!gameControl.guiInfo[1].on)
+			if (!gameControl.guiInfo[(int)eGuiMode.inventory].on)
 			{
 				gameControl.setGUI(eGuiMode.inventory, true);
 			}
@@ -444,10 +444,10 @@ public class playerStats : MonoBehaviour {
 			GUI.Label(new Rect( textTab.x * boxSide, rectPoisonDam.yMin + textTab.y * boxSide, 0, 0), keyword.poisonDamage, "normal_left");
 			GUI.Label(new Rect( textTab.x * boxSide, rectIceDam.yMin + textTab.y * boxSide, 0, 0), keyword.iceDamage, "normal_left");
 			
-			int indAtt = 0;			
+			int indAtt = (int)eAttackMode.fist;			
 			// Slot 1 is used for the melee column when it holds a weapon; otherwise slot 0 is
 			// shown.
-			if(playerControl.attEquip[1].weapon)indAtt=1;
+			if(playerControl.attEquip[(int)eAttackMode.melee].weapon)indAtt=(int)eAttackMode.melee;
 			GUI.skin.customStyles[7].fontSize = (int)(boxSide * fontsizeValues);//bold_center
 			GUI.color = Color.white;
 			// Dividing by speed turns per-hit damage into damage per second, since speed is
@@ -487,39 +487,39 @@ public class playerStats : MonoBehaviour {
 			GUI.Label(rectIceDam, $"{playerControl.attack[indAtt].damIce:0}", "bold_center");
 			// Slot 2 fills the ranged column, which sits rangedTab box sides to the right of the
 			// melee column and shares its rows.
-			if(playerControl.attEquip[2].weapon)
+			if(playerControl.attEquip[(int)eAttackMode.ranged].weapon)
 			{
-				GUI.Label(new Rect(rectDamPerSecond.x + rangedTab * boxSide, rectDamPerSecond.y, rectDamPerSecond.width, rectDamPerSecond.height), $"{playerControl.attack[2].damMin/playerControl.attack[2].speed:0} - {playerControl.attack[2].damMax/playerControl.attack[2].speed:0}", "bold_center");
-				if (playerControl.attack [2].speed == playerControl.init.attackSpeedRangedMax)
-				GUI.Label(new Rect(rectAttPerSecond.x + rangedTab * boxSide, rectAttPerSecond.y, rectAttPerSecond.width, rectAttPerSecond.height), $"✠{1.0f/playerControl.attack[2].speed:0.0}", "bold_center");
+				GUI.Label(new Rect(rectDamPerSecond.x + rangedTab * boxSide, rectDamPerSecond.y, rectDamPerSecond.width, rectDamPerSecond.height), $"{playerControl.attack[(int)eAttackMode.ranged].damMin/playerControl.attack[(int)eAttackMode.ranged].speed:0} - {playerControl.attack[(int)eAttackMode.ranged].damMax/playerControl.attack[(int)eAttackMode.ranged].speed:0}", "bold_center");
+				if (playerControl.attack [(int)eAttackMode.ranged].speed == playerControl.init.attackSpeedRangedMax)
+				GUI.Label(new Rect(rectAttPerSecond.x + rangedTab * boxSide, rectAttPerSecond.y, rectAttPerSecond.width, rectAttPerSecond.height), $"✠{1.0f/playerControl.attack[(int)eAttackMode.ranged].speed:0.0}", "bold_center");
 				else
-				GUI.Label(new Rect(rectAttPerSecond.x + rangedTab * boxSide, rectAttPerSecond.y, rectAttPerSecond.width, rectAttPerSecond.height), $"{1.0f/playerControl.attack[2].speed:0.0}", "bold_center");
+				GUI.Label(new Rect(rectAttPerSecond.x + rangedTab * boxSide, rectAttPerSecond.y, rectAttPerSecond.width, rectAttPerSecond.height), $"{1.0f/playerControl.attack[(int)eAttackMode.ranged].speed:0.0}", "bold_center");
 				
-				GUI.Label(new Rect(rectAttackrating.x + rangedTab * boxSide, rectAttackrating.y, rectAttackrating.width, rectAttackrating.height), $"{playerControl.attack[2].rating:0}", "bold_center");
+				GUI.Label(new Rect(rectAttackrating.x + rangedTab * boxSide, rectAttackrating.y, rectAttackrating.width, rectAttackrating.height), $"{playerControl.attack[(int)eAttackMode.ranged].rating:0}", "bold_center");
 				
-				if (playerControl.attack[2].chanceToCrit == playerControl.init.chanceToCritRangedMax)
-				GUI.Label(new Rect(rectCritChance.x + rangedTab * boxSide, rectCritChance.y, rectCritChance.width, rectCritChance.height), $"✠{playerControl.attack[2].chanceToCrit:0}%", "bold_center");
+				if (playerControl.attack[(int)eAttackMode.ranged].chanceToCrit == playerControl.init.chanceToCritRangedMax)
+				GUI.Label(new Rect(rectCritChance.x + rangedTab * boxSide, rectCritChance.y, rectCritChance.width, rectCritChance.height), $"✠{playerControl.attack[(int)eAttackMode.ranged].chanceToCrit:0}%", "bold_center");
 				else
-				GUI.Label(new Rect(rectCritChance.x + rangedTab * boxSide, rectCritChance.y, rectCritChance.width, rectCritChance.height), $"{playerControl.attack[2].chanceToCrit:0}%", "bold_center");
+				GUI.Label(new Rect(rectCritChance.x + rangedTab * boxSide, rectCritChance.y, rectCritChance.width, rectCritChance.height), $"{playerControl.attack[(int)eAttackMode.ranged].chanceToCrit:0}%", "bold_center");
 				
-				if (playerControl.attack [2].stunChance == playerControl.init.stunChanceMax)
-				GUI.Label(new Rect(rectStunChance.x + rangedTab * boxSide, rectStunChance.y, rectStunChance.width, rectStunChance.height), $"✠{playerControl.attack[2].stunChance:0}%", "bold_center");
+				if (playerControl.attack [(int)eAttackMode.ranged].stunChance == playerControl.init.stunChanceMax)
+				GUI.Label(new Rect(rectStunChance.x + rangedTab * boxSide, rectStunChance.y, rectStunChance.width, rectStunChance.height), $"✠{playerControl.attack[(int)eAttackMode.ranged].stunChance:0}%", "bold_center");
 				else
-				GUI.Label(new Rect(rectStunChance.x + rangedTab * boxSide, rectStunChance.y, rectStunChance.width, rectStunChance.height), $"{playerControl.attack[2].stunChance:0}%", "bold_center");
+				GUI.Label(new Rect(rectStunChance.x + rangedTab * boxSide, rectStunChance.y, rectStunChance.width, rectStunChance.height), $"{playerControl.attack[(int)eAttackMode.ranged].stunChance:0}%", "bold_center");
 				
-				if (playerControl.attack[2].knockBack == playerControl.init.knockBackChanceMax)
-				GUI.Label(new Rect(rectKnockChance.x + rangedTab * boxSide, rectKnockChance.y, rectKnockChance.width, rectKnockChance.height), $"✠{playerControl.attack[2].knockBack:0}%", "bold_center");
+				if (playerControl.attack[(int)eAttackMode.ranged].knockBack == playerControl.init.knockBackChanceMax)
+				GUI.Label(new Rect(rectKnockChance.x + rangedTab * boxSide, rectKnockChance.y, rectKnockChance.width, rectKnockChance.height), $"✠{playerControl.attack[(int)eAttackMode.ranged].knockBack:0}%", "bold_center");
 				else
-				GUI.Label(new Rect(rectKnockChance.x + rangedTab * boxSide, rectKnockChance.y, rectKnockChance.width, rectKnockChance.height), $"{playerControl.attack[2].knockBack:0}%", "bold_center");
+				GUI.Label(new Rect(rectKnockChance.x + rangedTab * boxSide, rectKnockChance.y, rectKnockChance.width, rectKnockChance.height), $"{playerControl.attack[(int)eAttackMode.ranged].knockBack:0}%", "bold_center");
 				
-				if (playerControl.attack [2].splinterChance == playerControl.init.splinterChanceMax)
-				GUI.Label(new Rect(rectSplintChance.x + rangedTab * boxSide, rectSplintChance.y, rectSplintChance.width, rectSplintChance.height), $"✠{playerControl.attack[2].splinterChance:0}%", "bold_center");
+				if (playerControl.attack [(int)eAttackMode.ranged].splinterChance == playerControl.init.splinterChanceMax)
+				GUI.Label(new Rect(rectSplintChance.x + rangedTab * boxSide, rectSplintChance.y, rectSplintChance.width, rectSplintChance.height), $"✠{playerControl.attack[(int)eAttackMode.ranged].splinterChance:0}%", "bold_center");
 				else
-				GUI.Label(new Rect(rectSplintChance.x + rangedTab * boxSide, rectSplintChance.y, rectSplintChance.width, rectSplintChance.height), $"{playerControl.attack[2].splinterChance:0}%", "bold_center");
+				GUI.Label(new Rect(rectSplintChance.x + rangedTab * boxSide, rectSplintChance.y, rectSplintChance.width, rectSplintChance.height), $"{playerControl.attack[(int)eAttackMode.ranged].splinterChance:0}%", "bold_center");
 				
-				GUI.Label(new Rect(rectFireDam.x + rangedTab * boxSide, rectFireDam.y, rectFireDam.width, rectFireDam.height), $"{playerControl.attack[2].damFire:0}", "bold_center");
-				GUI.Label(new Rect(rectPoisonDam.x + rangedTab * boxSide, rectPoisonDam.y, rectPoisonDam.width, rectPoisonDam.height), $"{playerControl.attack[2].damPoison:0}", "bold_center");
-				GUI.Label(new Rect(rectIceDam.x + rangedTab * boxSide, rectIceDam.y, rectIceDam.width, rectIceDam.height), $"{playerControl.attack[2].damIce:0}", "bold_center");
+				GUI.Label(new Rect(rectFireDam.x + rangedTab * boxSide, rectFireDam.y, rectFireDam.width, rectFireDam.height), $"{playerControl.attack[(int)eAttackMode.ranged].damFire:0}", "bold_center");
+				GUI.Label(new Rect(rectPoisonDam.x + rangedTab * boxSide, rectPoisonDam.y, rectPoisonDam.width, rectPoisonDam.height), $"{playerControl.attack[(int)eAttackMode.ranged].damPoison:0}", "bold_center");
+				GUI.Label(new Rect(rectIceDam.x + rangedTab * boxSide, rectIceDam.y, rectIceDam.width, rectIceDam.height), $"{playerControl.attack[(int)eAttackMode.ranged].damIce:0}", "bold_center");
 			}else{
 				GUI.Label(new Rect(rectDamPerSecond.x + rangedTab * boxSide, rectDamPerSecond.y, rectDamPerSecond.width, rectDamPerSecond.height), $"no Weapon", "bold_center");
 			}
