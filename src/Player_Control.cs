@@ -346,8 +346,8 @@ public class Player_Control : MonoBehaviour {
             }
             if (powerUp.ending) {
                 // Sine remapped to 0..1 gives a yellow pulse about 1.6 times per second.
-                float color2 = (Mathf.Sin(Time.time * 10) + 1) / 2;
-                powerUp.mat.color = new Color(color2, color2, 0, 1);
+                float pulse = (Mathf.Sin(Time.time * 10) + 1) / 2;
+                powerUp.mat.color = new Color(pulse, pulse, 0, 1);
                 if (Time.time - powerUp.startTime > powerUp.duration) {
                     EndPowerUp();
                 }
@@ -1452,20 +1452,20 @@ public class Player_Control : MonoBehaviour {
                             sfxPlay(ePlayerSoundType.poisoned, true);
                         }
 
-                        bool newDamage = false;
+                        bool sameTypeFound = false;
                         // A second hit of the same type does not add a new entry. It keeps the
                         // larger damage and the longer duration and restarts the timer, so poison
                         // and bleeding never stack.
                         for (int i = 0; i < DoT.Count; i++) { //search loot in list
                             if (DoT[i].type == newDot.type) { //same damage type
-                                newDamage = true; //do set a loot
+                                sameTypeFound = true; //do set a loot
                                                //update Stats
                                 if (newDot.damage > DoT[i].damage) { DoT[i].damage = newDot.damage; }
                                 if (newDot.duration > DoT[i].duration) { DoT[i].duration = newDot.duration; }
                                 DoT[i].startTime = Time.time;
                             }
                         }
-                        if (!newDamage) { DoT.Add(newDot); } //otherwisse add a new loot
+                        if (!sameTypeFound) { DoT.Add(newDot); } //otherwisse add a new loot
                         break;
                     case eDamageType.physic:
                     case eDamageType.fire:
@@ -2544,8 +2544,8 @@ public class Player_Control : MonoBehaviour {
 
         if (Dungeon_Control.GetHeightCheck(pos) < -50 || Physics.Linecast(transform.position, pos, out hit, layerMask)) { //ray on cover layer finds nothing
             Vector3 direction = (new Vector3(pos.x, 0, pos.z) - new Vector3(transform.position.x, 0, transform.position.z)).normalized;
-            float i = Vector2Int.Distance(Dungeon_Control.Pos2Tile(transform.position), Dungeon_Control.Pos2Tile(pos));
-            for (int j = 0; j < i; j++) {
+            float tileDistance = Vector2Int.Distance(Dungeon_Control.Pos2Tile(transform.position), Dungeon_Control.Pos2Tile(pos));
+            for (int j = 0; j < tileDistance; j++) {
                 pos -= direction;
                 if (remote.dungeonControl.TileIsEmpty(Dungeon_Control.Pos2Tile(pos)) && Dungeon_Control.GetHeightCheck(pos) > -50) { //steps back 1 tile until its empty
                     break;
@@ -2627,9 +2627,9 @@ public class Player_Control : MonoBehaviour {
 
     public void LvlUp(int levelAdd) {
         // The progress already made inside the current level is carried into the new level.
-        float xpNeeded = exp - init.experience[lvl - 1];
+        float xpInLevel = exp - init.experience[lvl - 1];
         lvl += levelAdd;
-        exp = init.experience[lvl - 1] + xpNeeded;
+        exp = init.experience[lvl - 1] + xpInLevel;
         statPoints.avaliable += init.statPointPerLevel * levelAdd;
 
         skillPointsAvaliable += init.skillPointPerLevel * levelAdd;
@@ -2644,9 +2644,9 @@ public class Player_Control : MonoBehaviour {
     public void UpdateXPBar() {
         // Progress is measured within the current level. Example: thresholds 100 and 300 with exp
         // 200 give half, an offset of 0.25.
-        float xpNeeded = exp - init.experience[lvl - 1];
+        float xpInLevel = exp - init.experience[lvl - 1];
         float xpLvlDiff = init.experience[lvl] - init.experience[lvl - 1];
-        xpBarMaterial.SetFloat("_uOffset", 0.5f - ((xpNeeded / xpLvlDiff) / 2));
+        xpBarMaterial.SetFloat("_uOffset", 0.5f - ((xpInLevel / xpLvlDiff) / 2));
     }
 
     public void updatePotionBar() {
@@ -2695,7 +2695,7 @@ public class Player_Control : MonoBehaviour {
         switch (newItem.type) {
             case eItemType.melee:
             case eItemType.ranged:
-                int itemModType = 1;
+                int itemModType = (int)eAttackMode.melee;
                 // Slot 1 is melee and eAttackMode.ranged is the ranged slot. Fist slot 0 is never
                 // written by items.
                 if (newItem.type == eItemType.ranged) { itemModType = (int)eAttackMode.ranged; }
@@ -3122,7 +3122,7 @@ public class Player_Control : MonoBehaviour {
         switch (removedItem.type) {
             case eItemType.melee:
             case eItemType.ranged:
-                int itemModType = 1;
+                int itemModType = (int)eAttackMode.melee;
                 if (removedItem.type == eItemType.ranged) { itemModType = (int)eAttackMode.ranged; }
                 attEquip[itemModType].weapon = false;
                 attEquip[itemModType].twoHand = false;
@@ -3822,17 +3822,14 @@ public class Player_Control : MonoBehaviour {
     }
 
     public void sortAiDistance(List<Enemy_Control> aiList) {
-        Comparison<Enemy_Control> csm = Enemy_Control.CompareAIDistHP;
-        aiList.Sort(csm);
+        aiList.Sort(Enemy_Control.CompareAIDistHP);
     }
 
     public void sortAiLowLife(List<Enemy_Control> aiList) {
-        Comparison<Enemy_Control> csm = Enemy_Control.CompareAILife;
-        aiList.Sort(csm);
+        aiList.Sort(Enemy_Control.CompareAILife);
     }
 
     public void sortAiWeight(List<Enemy_Control> aiList) {
-        Comparison<Enemy_Control> csm = Enemy_Control.CompareWeight;
-        aiList.Sort(csm);
+        aiList.Sort(Enemy_Control.CompareWeight);
     }
 }
