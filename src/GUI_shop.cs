@@ -594,16 +594,16 @@ public class GUI_shop : MonoBehaviour
                 {
                     if (char.IsNumber(priceString[i][j]))
                     {
-                        string numberPart = priceString[i].Substring(0, j);
-                        string currencyPart = priceString[i].Substring(j);
+                        string symbolPart = priceString[i].Substring(0, j);
+                        string amountPart = priceString[i].Substring(j);
 
-                        if (numberPart.Length + currencyPart.Length > 6)
+                        if (symbolPart.Length + amountPart.Length > 6)
                         {
-                            productPriceString[i] = currencyCodes[i] + "\n" + currencyPart;
+                            productPriceString[i] = currencyCodes[i] + "\n" + amountPart;
                         }
                         else
                         {
-                            productPriceString[i] = " \n" + numberPart + " " + currencyPart;
+                            productPriceString[i] = " \n" + symbolPart + " " + amountPart;
                         }
                         break;
                     }
@@ -1994,16 +1994,16 @@ public class GUI_shop : MonoBehaviour
 			rectTreasureGiftIcon = new Rect(Screen.width / 2 - boxSide, 2 * boxSide, 2 * boxSide, 2 * boxSide);
 		}
 
-		string quantitySuffix = string.Empty;
+		string qualityColorTag = string.Empty;
 		switch (rndNewItem.quality)
 		{
-			case eItemQuality.magic: quantitySuffix += "<color=#5190F6>"; break;
-			case eItemQuality.rare: quantitySuffix += "<color=#CEB22D>"; break;
-			case eItemQuality.set: quantitySuffix += "<color=#00ff00>"; break;
-			case eItemQuality.unique: quantitySuffix += "<color=#ff00ff>"; break;
+			case eItemQuality.magic: qualityColorTag += "<color=#5190F6>"; break;
+			case eItemQuality.rare: qualityColorTag += "<color=#CEB22D>"; break;
+			case eItemQuality.set: qualityColorTag += "<color=#00ff00>"; break;
+			case eItemQuality.unique: qualityColorTag += "<color=#ff00ff>"; break;
 		}
 
-        treasureGiftHeaderText = quantitySuffix + rndNewItem.strPrefix + " " + rndNewItem.nameID + " " + rndNewItem.strSuffix + "</color>";
+        treasureGiftHeaderText = qualityColorTag + rndNewItem.strPrefix + " " + rndNewItem.nameID + " " + rndNewItem.strSuffix + "</color>";
         treasureGiftText = "Dropped to Floor";
         treasureGiftIcon = rndNewItem.icon;
         treasureGiftIconBig = rndNewItem.invBig;
